@@ -32,7 +32,9 @@ namespace RegistryAccess
         internal enum AccessOption
         {
             Disabled = 0x0,
-            Enabled = 0x1
+            Enabled = 0x1,
+            enHiveLocalMachine = 0x2,
+            enHiveCurrentUser = 0x3
         };
         
         /// <summary>

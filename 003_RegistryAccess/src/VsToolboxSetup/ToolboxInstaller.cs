@@ -42,6 +42,8 @@ namespace VsToolboxSetup
 		{
 		}
 
+		[STAThread] static void Main(string[] args) { Process(args); }
+
 		/// <summary>
 		/// Returns a new Visual Studio automation object for the given version, or null on any
 		/// failure. For example, "8.0" gives the ProgID "VisualStudio.DTE.8.0", and a null or empty
@@ -539,7 +541,7 @@ namespace VsToolboxSetup
 			{
 				try
 				{
-					kKey.DeleteSubKey(pstrEntryName, false);
+					kKey.DeleteSubKeyTree(pstrEntryName, false);
 				}
 				catch(Exception ex)
 				{
