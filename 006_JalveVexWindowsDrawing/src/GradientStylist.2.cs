@@ -634,10 +634,6 @@ namespace JalveVex.Windows.Drawing
 		/// </summary>
 		static int horz_arrow_width = 9;
 		static int horz_arrow_height = 5;
-		public override int GetSortArrowWidth()
-		{
-			return horz_arrow_width;
-		}
 
 		internal static void DrawDownArrow(Graphics g, Rectangle r, Brush brush)
 		{
@@ -804,99 +800,6 @@ namespace JalveVex.Windows.Drawing
 			}
 		}
 
-		/// <summary>
-		/// Disabled takes priority over Pressed, which takes priority over Hot. Pressed and normal
-		/// use the same fill; only the dot colour differs.
-		/// </summary>
-		internal static bool DrawDialogButton(FlyGrid ctl, Graphics g, Rectangle r, bool rightToLeft, DialogButtonState element_state, bool test)
-		{
-			if (!test)
-			{
-				Brush brush = null;
-				Brush brush2 = null;
-				try
-				{
-					if ((element_state & DialogButtonState.Disabled) != 0)
-					{
-						brush = new SolidBrush(SystemColors.Control);
-						brush2 = new SolidBrush(SystemColors.ControlDark);
-					}
-					else
-						if ((element_state & DialogButtonState.Pressed) != 0)
-					{
-						brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, ctl.BackColor, ControlPaint.LightLight( SystemColors.HotTrack ), System.Drawing.Drawing2D.LinearGradientMode.ForwardDiagonal);
-						brush2 = new SolidBrush(SystemColors.ControlLightLight);
-					}
-					else
-						if ((element_state & DialogButtonState.Hot) != 0)
-					{
-						brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, ControlPaint.LightLight( SystemColors.HotTrack ), ctl.BackColor, System.Drawing.Drawing2D.LinearGradientMode.ForwardDiagonal);
-						brush2 = new SolidBrush(SystemColors.ControlDarkDark);
-					}
-					else
-					{
-						brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, ctl.BackColor, ControlPaint.LightLight( SystemColors.HotTrack ), System.Drawing.Drawing2D.LinearGradientMode.ForwardDiagonal);
-						brush2 = new SolidBrush(SystemColors.ControlDarkDark);
-					}
-
-					g.FillRectangle(brush, r);
-
-					DrawEllipsis( g, r, brush2);
-				}
-				finally
-				{
-					// Both brushes are always assigned by one of the branches above.
-					brush.Dispose();
-					brush2.Dispose();
-				}
-			}
-			return true;
-		}
-
-		internal static bool DrawDropDownButton(FlyGrid ctl, Graphics g, Rectangle r, bool rightToLeft, DropDownButtonState element_state, bool test)
-		{
-			if (!test)
-			{
-				Brush brush = null;
-				Brush brush2 = null;
-				try
-				{
-					if ((element_state & DropDownButtonState.Disabled) != 0)
-					{
-						brush = new SolidBrush(SystemColors.Control);
-						brush2 = new SolidBrush(SystemColors.ControlDark);
-					}
-					else
-						if ((element_state & DropDownButtonState.Pressed) != 0)
-					{
-						brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, ctl.BackColor, ControlPaint.LightLight( SystemColors.HotTrack ), System.Drawing.Drawing2D.LinearGradientMode.ForwardDiagonal);
-						brush2 = new SolidBrush(SystemColors.ControlLightLight);
-					}
-					else
-						if ((element_state & DropDownButtonState.Hot) != 0)
-					{
-						brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, ControlPaint.LightLight( SystemColors.HotTrack ), ctl.BackColor, System.Drawing.Drawing2D.LinearGradientMode.ForwardDiagonal);
-						brush2 = new SolidBrush(SystemColors.ControlDarkDark);
-					}
-					else
-					{
-						brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, ctl.BackColor, ControlPaint.LightLight( SystemColors.HotTrack ), System.Drawing.Drawing2D.LinearGradientMode.ForwardDiagonal);
-						brush2 = new SolidBrush(SystemColors.ControlDarkDark);
-					}
-
-					g.FillRectangle(brush, r);
-
-					DrawDownArrow(g, r, brush2);
-				}
-				finally
-				{
-					brush.Dispose();
-					brush2.Dispose();
-				}
-			}
-			return true;
-		}
-
 		internal static bool DrawSplitBar(FlyGrid ctl, Graphics g, Rectangle r, SplitBarState element_state, bool test)
 		{
 			if (!test)
@@ -1002,23 +905,6 @@ namespace JalveVex.Windows.Drawing
 			}
 		}
 
-		internal static bool DrawSpinButton(FlyGrid ctl, Graphics g, Rectangle r, bool rightToLeft, SpinButtonState element_state, bool test)
-		{
-			if (!test)
-			{
-				// An odd height leaves one middle pixel row unpainted: a 21-pixel height gives two
-				// 10-pixel halves at offsets 0 and 11.
-				int h = r.Height / 2;
-				Rectangle rt = new Rectangle( r.Left, r.Top, r.Width, h );
-				DrawSpinButton(ctl, g, rt, (element_state & SpinButtonState.Disabled) != 0,
-					(element_state & SpinButtonState.UpHot) != 0, (element_state & SpinButtonState.UpPressed) != 0, true);
-				rt = new Rectangle( r.Left, r.Top + r.Height - h, r.Width, h);
-				DrawSpinButton(ctl, g, rt, (element_state & SpinButtonState.Disabled) != 0,
-					(element_state & SpinButtonState.DownHot) != 0, (element_state & SpinButtonState.DownPressed) != 0, false);
-			}
-			return true;
-		}
-
 		internal static bool DrawOutlineButton(FlyGrid ctl, Graphics g, Rectangle r, bool rightToLeft, OutlineButtonState element_state, bool test)
 		{
 			if (!test)
@@ -1089,79 +975,6 @@ namespace JalveVex.Windows.Drawing
 				finally
 				{
 					if (pn != null) ((IDisposable)pn).Dispose();
-				}
-			}
-			return true;
-		}
-
-		internal static bool DrawScrollBarButton(Control ctl, Graphics g, Rectangle r, bool rightToLeft, ScrollBarButtonState element_state, bool test)
-		{
-			if (!test)
-			{
-				Brush brush = null;
-				Brush brush2 = null;
-				// The flag picks the arrow axis and the gradient diagonal. Set, it draws up or
-				// down arrows; clear, left or right arrows.
-				bool dimOrientation = (element_state & ScrollBarButtonState.HorizontalMask) != 0;
-				try
-				{
-					if ((element_state & ScrollBarButtonState.Disabled) != 0)
-					{
-						brush = new SolidBrush(SystemColors.Control);
-						brush2 = new SolidBrush(SystemColors.ControlDark);
-					}
-					else
-						if ((element_state & ScrollBarButtonState.Pressed) != 0)
-					{
-						brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, ctl.BackColor, SystemColors.ControlDark, dimOrientation ? System.Drawing.Drawing2D.LinearGradientMode.ForwardDiagonal : System.Drawing.Drawing2D.LinearGradientMode.BackwardDiagonal);
-						brush2 = new SolidBrush(SystemColors.ControlLightLight);
-					}
-					else
-						if ((element_state & ScrollBarButtonState.Hot) != 0)
-					{
-						brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, SystemColors.ControlDark, ctl.BackColor, dimOrientation ? System.Drawing.Drawing2D.LinearGradientMode.ForwardDiagonal : System.Drawing.Drawing2D.LinearGradientMode.BackwardDiagonal);
-						brush2 = new SolidBrush(SystemColors.ControlDarkDark);
-					}
-					else
-					{
-						brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, ctl.BackColor, SystemColors.ControlDark, dimOrientation ? System.Drawing.Drawing2D.LinearGradientMode.ForwardDiagonal : System.Drawing.Drawing2D.LinearGradientMode.BackwardDiagonal);
-						brush2 = new SolidBrush(SystemColors.ControlDarkDark);
-					}
-
-					g.FillRectangle(brush, r);
-
-					if (dimOrientation)
-					{
-						if ((element_state & ScrollBarButtonState.UpArrowMask) != 0)
-						{
-							DrawUpArrow( g, r, brush2);
-						}
-						else
-						{
-							DrawDownArrow( g, r, brush2);
-						}
-					}
-					else
-					{
-						if ((element_state & ScrollBarButtonState.UpArrowMask) != 0)
-						{
-							DrawLeftArrow( g, r, brush2);
-						}
-						else
-						{
-							DrawRightArrow( g, r, brush2);
-						}
-					}
-
-					// The inner highlight frame is inset by one pixel so it stays inside the
-					// filled area.
-					r.Inflate(-1, -1);
-					g.DrawRectangle(SystemPens.ControlLightLight, r);
-				}
-				finally
-				{
-					brush.Dispose();
-					brush2.Dispose();
 				}
 			}
 			return true;

@@ -132,12 +132,12 @@ namespace Demo
 		#endregion
 
 		/// <summary>
-		/// The main entry point for the application.
+		/// The main entry point for the application. An optional argument names the Demo form to run.
 		/// </summary>
 		[STAThread]
-		static void Main() 
+		static void Main(string[] args) 
 		{
-			Application.Run(new virtualNestedGridForm());
+			Application.Run(args.Length > 0 ? (Form)Activator.CreateInstance(Type.GetType("Demo." + args[0], true)) : new virtualNestedGridForm());
 		}
 
 		private void InitColumns(JalveVex.Windows.Forms.Grids.Columns columns, string[] colTitles, bool noNesting) 
