@@ -365,7 +365,7 @@ namespace JalveVex.Windows.Forms
 		/// <summary>Rebuilds the bound rows of the level after its nested data member changes.</summary>
 		internal void RebindLevel(Grids.Columns cols)
 		{
-			if (cols == columns && rows.IsBound)
+			if (columns.HasNestedColumns() && cols == columns.NestedColumns && rows.IsBound)
 				rows.Rebind();
 		}
 		#endregion
@@ -378,7 +378,7 @@ namespace JalveVex.Windows.Forms
 			{
 				Rows nestedRows = new Rows(this, rows, parentColumns.NestedColumns);
 				nestedRows.RootNode = node.NestedRoot;
-				object childList = RowBinding.ChildList(node, parentColumns.NestedDataMember);
+				object childList = RowBinding.ChildList(node, parentColumns.HasNestedColumns() ? parentColumns.NestedColumns.NestedDataMember : null);
 				if (childList != null)
 					nestedRows.SetDataBinding(childList, null);
 				node.nestedPort = new FlyGridViewPort(this, nestedRows, parentColumns.NestedColumns, node);

@@ -405,6 +405,15 @@ namespace JalveVex.Windows.Forms.Data
 		{
 		}
 
+		public override bool HasChildren
+		{
+			get
+			{
+				Rows r = GetRows();
+				return r != null && r.IsBound ? r.BoundHasChildren(this) : base.HasChildren;
+			}
+		}
+
 		/// <summary>The nested port of this row; null until the row is expanded.</summary>
 		public FlyGridViewPort NestedInternal
 		{

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Data;
-using System.Windows.Forms;
 using JalveVex.Collections;
 using JalveVex.Windows.Forms.Grids;
 
@@ -29,17 +28,30 @@ namespace JalveVex.Windows.Forms.Data
 		{
 			if (dataSource == null || dataSource == Convert.DBNull)
 				return null;
-			IList list = ListBindingHelper.GetList(dataSource, dataMember) as IList;
+			object source = dataSource;
+			DataSet set = source as DataSet;
+			if (set != null)
+				source = !string.IsNullOrEmpty(dataMember) && set.Tables.Contains(dataMember) ? set.Tables[dataMember] : set.Tables.Count > 0 ? set.Tables[0] : null;
+			IListSource listSource = source as IListSource;
+			IList list = listSource != null ? listSource.GetList() : source as IList;
 			if (list == null)
 				return null;
-			return new RowBinding(rows, list, ListBindingHelper.GetListItemProperties(dataSource, dataMember, null));
+			ITypedList typed = list as ITypedList;
+			PropertyDescriptorCollection props;
+			if (typed != null)
+				props = typed.GetItemProperties(null);
+			else if (list.GetType().IsArray)
+				props = TypeDescriptor.GetProperties(list.GetType().GetElementType());
+			else
+				props = list.Count > 0 ? TypeDescriptor.GetProperties(list[0]) : PropertyDescriptorCollection.Empty;
+			return new RowBinding(rows, list, props);
 		}
 
 		/// <summary>Makes one row for each item; with a nested data member the rows hold nested grids.</summary>
 		internal void Fill(NodeCollection items)
 		{
 			items.Clear();
-			bool nested = rows.columns != null && !string.IsNullOrEmpty(rows.columns.NestedDataMember);
+			bool nested = rows.NestedRelation != null;
 			NodeBase[] nodes = new NodeBase[list.Count];
 			for (int i = 0; i < nodes.Length; i++)
 			{

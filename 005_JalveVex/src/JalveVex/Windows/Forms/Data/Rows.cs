@@ -234,6 +234,18 @@ namespace JalveVex.Windows.Forms.Data
 			get { return binding != null; }
 		}
 
+		/// <summary>The relation of the child rows of this level's bound rows: the next level's NestedDataMember.</summary>
+		internal string NestedRelation
+		{
+			get { return columns != null && columns.HasNestedColumns() && !string.IsNullOrEmpty(columns.NestedColumns.NestedDataMember) ? columns.NestedColumns.NestedDataMember : null; }
+		}
+
+		internal bool BoundHasChildren(NodeBase node)
+		{
+			IList children = RowBinding.ChildList(node, NestedRelation) as IList;
+			return children != null && children.Count > 0;
+		}
+
 		internal object GetBoundValue(NodeBase node, int index)
 		{
 			return binding.GetValue(node, columns.FieldMapColumnFromIndex(index));
