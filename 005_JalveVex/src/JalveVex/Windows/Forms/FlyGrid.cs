@@ -31,6 +31,8 @@ namespace JalveVex.Windows.Forms
 		private Color selectedBackColor = Color.Empty;
 		private double opacity = 1;
 		private int updateCount;
+		private bool layoutDirty = true;
+		private Rows fitRows;
 		private readonly HScrollBar hbar = new HScrollBar();
 		private readonly VScrollBar vbar = new VScrollBar();
 		private readonly List<FlyGridViewPort> panes = new List<FlyGridViewPort>();
@@ -319,11 +321,12 @@ namespace JalveVex.Windows.Forms
 		/// <summary>A sample of the nodes of a level, for fitting columns to their text.</summary>
 		internal IEnumerable<NodeBase> FitSample(Grids.Columns cols)
 		{
-			if (cols != columns || rows.VirtualMode)
+			Rows sample = cols == columns ? rows : fitRows != null && fitRows.columns == cols ? fitRows : null;
+			if (sample == null || rows.VirtualMode)
 				yield break;
-			int n = Math.Min(rows.RowCount, 500);
+			int n = Math.Min(sample.RowCount, 500);
 			for (int i = 0; i < n; i++)
-				yield return rows.GetNodeFromRow(i);
+				yield return sample.GetNodeFromRow(i);
 		}
 
 		/// <summary>Suspends painting until EndUpdate.</summary>
@@ -342,11 +345,9 @@ namespace JalveVex.Windows.Forms
 		{
 			foreach (FlyGridViewPort pane in panes)
 				pane.InvalidateLayout();
-			if (initCount == 0 && updateCount == 0 && IsHandleCreated)
-			{
-				UpdateScrollBars();
+			layoutDirty = true;
+			if (initCount == 0 && updateCount == 0)
 				Invalidate();
-			}
 		}
 
 		internal void OnColumnsChanged(Grids.Columns cols)
@@ -377,11 +378,17 @@ namespace JalveVex.Windows.Forms
 			if (node.nestedPort == null)
 			{
 				Rows nestedRows = new Rows(this, rows, parentColumns.NestedColumns);
+				node.nestedPort = new FlyGridViewPort(this, nestedRows, parentColumns.NestedColumns, node);
 				nestedRows.RootNode = node.NestedRoot;
 				object childList = RowBinding.ChildList(node, parentColumns.HasNestedColumns() ? parentColumns.NestedColumns.NestedDataMember : null);
 				if (childList != null)
 					nestedRows.SetDataBinding(childList, null);
-				node.nestedPort = new FlyGridViewPort(this, nestedRows, parentColumns.NestedColumns, node);
+				// The level's fitted columns also fit the rows of each nested port as it opens.
+				fitRows = nestedRows;
+				foreach (Column col in nestedRows.columns.Items)
+					if (col.FitMode == ColumnFitMode.AllText)
+						col.Width = Math.Max(col.Width, col.CalcFitToTextModeInternal());
+				fitRows = null;
 			}
 			return node.nestedPort;
 		}
@@ -574,8 +581,11 @@ namespace JalveVex.Windows.Forms
 			PaintBackground(g, e.ClipRectangle);
 			if (initCount > 0 || updateCount > 0)
 				return;
-			if (panes.Count == 0)
-				LayoutPanes();
+			if (layoutDirty)
+			{
+				layoutDirty = false;
+				UpdateScrollBars();
+			}
 			if (opacity >= 1)
 				PaintContent(g, e.ClipRectangle);
 			else if (opacity > 0 && Width > 0 && Height > 0)
