@@ -384,32 +384,36 @@ namespace JalveVex.Windows.Forms
 		/// <summary>The drop-down of a filter mark: an entry for all rows and one for each distinct cell text.</summary>
 		private void ShowFilterMenu(FlyGridViewPort port, Column col, Rectangle header)
 		{
-			SortedDictionary<string, bool> values = new SortedDictionary<string, bool>();
+			SortedDictionary<string, object> values = new SortedDictionary<string, object>();
 			CollectValues(port.Rows.RootNode.Items, col, values);
-			ContextMenuStrip menu = new ContextMenuStrip();
-			menu.Items.Add("(All)", null, delegate { col.Filters.Clear(); });
-			foreach (string value in values.Keys)
+			List<object> sorted = new List<object>(values.Values);
+			sorted.Sort(NodeComparer.CompareValues);
+			ListBox list = new ListBox();
+			list.IntegralHeight = false;
+			list.Size = new Size(Math.Max(header.Width, 120), 200);
+			list.Items.Add("(All)");
+			foreach (object v in sorted)
+				list.Items.Add(col.GetTextValueOf(v));
+			ToolStripDropDown drop = new ToolStripDropDown();
+			drop.Items.Add(new ToolStripControlHost(list));
+			list.Click += delegate
 			{
-				string v = value;
-				ToolStripMenuItem item = new ToolStripMenuItem(v.Length > 0 ? v : "(Empty)", null, delegate
-				{
-					col.Filters.Clear();
-					col.Filters.Add(new FilterItem(v));
-				});
-				item.Checked = col.Filters.Count > 0 && col.Filters.Matches(v);
-				menu.Items.Add(item);
-			}
-			menu.Show(this, new Point(header.Left, header.Bottom));
+				col.Filters.Clear();
+				if (list.SelectedIndex > 0)
+					col.Filters.Add(new FilterItem(list.SelectedItem));
+				drop.Close();
+			};
+			drop.Show(this, new Point(header.Left, header.Bottom));
 		}
 
-		private static void CollectValues(JalveVex.Collections.NodeCollection coll, Column col, SortedDictionary<string, bool> values)
+		private static void CollectValues(JalveVex.Collections.NodeCollection coll, Column col, SortedDictionary<string, object> values)
 		{
 			if (coll.isVirtual)
 				return;
 			foreach (NodeBase node in coll)
 			{
 				if (!(node is ISeparatorNode))
-					values[col.GetTextValue(node)] = true;
+					values[col.GetTextValue(node)] = col.GetValue(node);
 				if (node.items != null && !(node is NestedGridNode))
 					CollectValues(node.items, col, values);
 			}

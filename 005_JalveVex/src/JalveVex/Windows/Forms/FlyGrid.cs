@@ -312,7 +312,7 @@ namespace JalveVex.Windows.Forms
 		private void FitColumns(Grids.Columns cols)
 		{
 			foreach (Column col in cols.Items)
-				if (col.FitMode == ColumnFitMode.AllText)
+				if (col.FitMode == ColumnFitMode.AllText || col.FitMode == ColumnFitMode.Fill)
 					col.Width = col.CalcFitToTextModeInternal();
 			if (cols.HasNestedColumns())
 				FitColumns(cols.NestedColumns);
@@ -386,7 +386,7 @@ namespace JalveVex.Windows.Forms
 				// The level's fitted columns also fit the rows of each nested port as it opens.
 				fitRows = nestedRows;
 				foreach (Column col in nestedRows.columns.Items)
-					if (col.FitMode == ColumnFitMode.AllText)
+					if (col.FitMode == ColumnFitMode.AllText || col.FitMode == ColumnFitMode.Fill)
 						col.Width = Math.Max(col.Width, col.CalcFitToTextModeInternal());
 				fitRows = null;
 			}

@@ -95,13 +95,13 @@ namespace JalveVex.Windows.Forms
 					Column[] cols = columns.VisibleColumns;
 					int[] w = new int[cols.Length];
 					int total = 0;
-					Column fill = null;
+					int spread = 0;
 					for (int i = 0; i < cols.Length; i++)
 					{
 						w[i] = cols[i].Width;
 						total += w[i];
-						if (cols[i].FitMode == ColumnFitMode.Fill && fill == null)
-							fill = cols[i];
+						if (cols[i].FitMode == ColumnFitMode.Diffusion)
+							spread++;
 					}
 					int room = width - HeadWidth - (holder == null ? 0 : NestedMargin);
 					if ((columns.Options & ColumnsOptions.AutosizeAllColumns) != 0 && total > 0 && room > cols.Length * 8)
@@ -114,8 +114,18 @@ namespace JalveVex.Windows.Forms
 							used += w[i];
 						}
 					}
-					else if (fill != null && total < room)
-						w[Array.IndexOf(cols, fill)] += room - total;
+					else if (spread > 0 && total < room)
+					{
+						// Diffusion columns share the width the others leave.
+						int extra = room - total;
+						for (int i = 0; i < cols.Length; i++)
+							if (cols[i].FitMode == ColumnFitMode.Diffusion)
+							{
+								int add = extra / spread--;
+								w[i] += add;
+								extra -= add;
+							}
+					}
 					int[] x = new int[cols.Length + 1];
 					for (int i = 0; i < cols.Length; i++)
 					{

@@ -54,6 +54,7 @@ namespace JalveVex.Windows.Forms.Data
 	/// The rows of one port: the node tree under RootNode, the rows it shows in order and their
 	/// heights, selection, sorting, grouping, virtual mode and data binding.
 	/// </summary>
+	[TypeConverter(typeof(ExpandableObjectConverter))]
 	public class Rows
 	{
 		internal struct RowRef
@@ -223,9 +224,12 @@ namespace JalveVex.Windows.Forms.Data
 
 		internal void Rebind()
 		{
+			bool wasBound = binding != null;
 			binding = RowBinding.Create(this, dataSource, dataMember);
 			if (binding != null)
 				binding.Fill(RootNode.Items);
+			else if (wasBound)
+				RootNode.Items.Clear();
 			Changed();
 		}
 

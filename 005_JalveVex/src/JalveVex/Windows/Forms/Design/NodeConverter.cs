@@ -107,9 +107,9 @@ namespace JalveVex.Windows.Forms.Design
 			Object[] data = null;
 			Type[] types = null;
 			NodeConstructor ret;
-			// Node with children: only Value is passed, plus State when it is not Normal.
+			// Node without children: only Value is passed, plus State when it is not Normal.
 			// Otherwise Items are copied into a Node[] argument.
-			if (node.HasChildren)
+			if (!node.HasChildren)
 			{
 				if (node.State==NodeState.Normal)
 				{ // обычное состояние

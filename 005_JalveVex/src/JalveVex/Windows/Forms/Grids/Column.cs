@@ -12,7 +12,7 @@ namespace JalveVex.Windows.Forms.Grids
 	/// cells through PaintCell and PaintCellValue, and reads its settings through the virtual
 	/// getters, so a subclass can force them.
 	/// </summary>
-	[ToolboxItem(false), DesignTimeVisible(false)]
+	[ToolboxItem(false), DesignTimeVisible(false), DefaultProperty("Caption")]
 	public class Column : Component
 	{
 		internal Columns owner;
@@ -251,6 +251,11 @@ namespace JalveVex.Windows.Forms.Grids
 			return FormatValue(GetValue(node)) ?? string.Empty;
 		}
 
+		internal string GetTextValueOf(object value)
+		{
+			return FormatValue(value) ?? string.Empty;
+		}
+
 		internal virtual string FormatValue(object value)
 		{
 			return value == null || value == DBNull.Value ? string.Empty : Convert.ToString(value);
@@ -376,7 +381,7 @@ namespace JalveVex.Windows.Forms.Grids
 			sf.Alignment = DrawManager.TranslateAlignment(TextAlign);
 			sf.LineAlignment = DrawManager.TranslateLineAlignment(TextAlign);
 			sf.Trimming = Trimming;
-			sf.FormatFlags = StringFormatFlags.NoWrap;
+			sf.FormatFlags = this is IAutoHeightColumn ? 0 : StringFormatFlags.NoWrap;
 			if (dci.RightToLeft)
 				sf.FormatFlags |= StringFormatFlags.DirectionRightToLeft;
 			using (Brush b = new SolidBrush(TextColor(dci)))

@@ -9,6 +9,7 @@ namespace JalveVex.Windows.Forms.Grids
 	/// <summary>
 	/// The column set of one nesting level. NestedColumns is the next level's set, made on first access.
 	/// </summary>
+	[TypeConverter(typeof(ExpandableObjectConverter))]
 	public class Columns
 	{
 		private readonly FlyGrid grid;
@@ -299,6 +300,7 @@ namespace JalveVex.Windows.Forms.Data
 		}
 
 		/// <summary>The cell text a shown row has in the column.</summary>
+		[TypeConverter(typeof(StringConverter))]
 		public object Value
 		{
 			get { return value; }

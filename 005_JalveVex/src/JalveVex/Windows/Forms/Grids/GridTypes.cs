@@ -49,11 +49,11 @@ namespace JalveVex.Windows.Forms.Grids
 		Fixed = 0,
 		/// <summary>The width fits the caption and the cell texts.</summary>
 		AllText = 1, Fit = AllText,
-		/// <summary>The column takes the width the other columns leave.</summary>
+		/// <summary>The width fits the column's content (CalcFitToTextMode).</summary>
 		Fill = 2, FillWidth = Fill,
 		/// <summary>The width as set is the minimum; the user can only widen it.</summary>
 		Smart = 3,
-		/// <summary>With AutosizeAllColumns the level's columns are spread over the available width.</summary>
+		/// <summary>The column shares the width the others leave; with AutosizeAllColumns the level's columns are spread over the width.</summary>
 		Diffusion = 4
 	}
 
