@@ -311,7 +311,7 @@ namespace JalveVex.Windows.Forms
 		protected override void OnMouseWheel(MouseEventArgs e)
 		{
 			base.OnMouseWheel(e);
-			FlyGridViewPort port = ActiveRootPort;
+			FlyGridViewPort port = panes.Find(p => p.bounds.Contains(e.Location)) ?? ActiveRootPort;
 			ScrollTo(port, port.scrollX, port.scrollY - e.Delta / 120 * 3 * rows.DefaultRowHeight);
 		}
 
@@ -494,6 +494,13 @@ namespace JalveVex.Windows.Forms
 			ht.Row = row;
 			SelectRow(ht, col, modifiers & Keys.Shift);
 			EnsureVisible(focusedNode);
+			int l, r, cl, cr;
+			if (col >= 0 && port.holder == null)
+			{
+				port.ColumnSpan(col, out l, out r, out cl, out cr);
+				if (l < cl || r > cr)
+					ScrollTo(port, port.scrollX + (l < cl ? l - cl : Math.Min(r - cr, l - cl)), port.scrollY);
+			}
 		}
 		#endregion
 	}
