@@ -645,7 +645,8 @@ namespace JalveVex.Windows.Forms
 
 		private void PaintContent(Graphics g, Rectangle clip)
 		{
-			bool alternate = (options & GridOptions.Alternating) != 0;
+			// A stylist that paints rows stripes them; without one, Alternating does.
+			bool alternate = (options & GridOptions.Alternating) != 0 || stylist != null;
 			foreach (FlyGridViewPort pane in panes)
 				pane.Paint(g, clip, alternate);
 		}
@@ -780,7 +781,7 @@ namespace JalveVex.Windows.Forms
 			RowState state = RowState.Normal;
 			if (node.Selected && (options & GridOptions.FullRowSelect) != 0)
 				state |= RowState.Selected;
-			if (node == focusedNode && Focused)
+			if (Focused)
 				state |= RowState.Focused;
 			if (alternated)
 				state |= RowState.Alternated;
@@ -788,7 +789,7 @@ namespace JalveVex.Windows.Forms
 				return;
 			if ((state & RowState.Selected) != 0)
 				DrawSelection(g, r);
-			else if (alternated)
+			else if (alternated && (options & GridOptions.Alternating) != 0)
 				using (Brush b = new SolidBrush(ControlPaint.LightLight(SystemColors.ControlLight)))
 					g.FillRectangle(b, r);
 		}

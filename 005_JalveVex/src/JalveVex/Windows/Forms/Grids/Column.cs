@@ -375,8 +375,9 @@ namespace JalveVex.Windows.Forms.Grids
 			if (string.IsNullOrEmpty(text) || r.Width <= 0)
 				return;
 			FlyGrid grid = dci.grid.FlyGrid;
-			int indent = GetValueStringIndent(grid);
-			r.Inflate(-indent, 0);
+			// The indent shrinks when it alone would keep the text from fitting.
+			int room = r.Width - (int)Math.Ceiling(dci.g.MeasureString(text, font).Width);
+			r.Inflate(-Math.Max(0, Math.Min(GetValueStringIndent(grid), room / 2)), 0);
 			StringFormat sf = StringFormat;
 			sf.Alignment = DrawManager.TranslateAlignment(TextAlign);
 			sf.LineAlignment = DrawManager.TranslateLineAlignment(TextAlign);
@@ -392,7 +393,7 @@ namespace JalveVex.Windows.Forms.Grids
 		{
 			if (!dci.customForeColor.IsEmpty)
 				return dci.customForeColor;
-			if (dci.cellSelected)
+			if (dci.cellSelected && (dci.Focused || dci.grid.FlyGrid.Stylist == null))
 				return dci.grid.FlyGrid.SelectedForeColor;
 			return CellForeColor.IsEmpty ? dci.grid.FlyGrid.ForeColor : CellForeColor;
 		}
