@@ -68,6 +68,8 @@ namespace JalveVex.Windows.Forms
 			}
 			HitTestInfo ht = GetHitTestInfoAt(e.X, e.Y);
 			dragHit = ht;
+			if (ht.port != null && ht.HitTest != HitTest.None)
+				activePort = ht.port;
 			if (ht.port != null && ht.port.holder == null)
 				activePane = ht.port;
 			if (ht.HitTest == HitTest.Header)
