@@ -51,11 +51,11 @@ namespace JalveVex.Windows.Forms
 		#region Mouse
 		protected override void OnMouseDown(MouseEventArgs e)
 		{
+			EndEdit(true);
 			if (!Focused)
 				Focus();
 			base.OnMouseDown(e);
-			EndEdit(true);
-			if (e.Button != MouseButtons.Left)
+			if (e.Button != MouseButtons.Left || editor != null)
 				return;
 			dragStart = e.Location;
 			dragMode = DragMode.None;
