@@ -12,11 +12,11 @@ namespace JalveVex.Windows.Forms
 		private Control editor;
 		private Action<bool> editDone;
 
-		/// <summary>True when a cell of the column may be edited as the grid and row options say.</summary>
+		/// <summary>True when a cell of the column may be edited: the grid's Editable option or the rows' CanEditRows allows it.</summary>
 		internal bool CanEdit(Column col)
 		{
-			return !col.ReadOnly && (options & (GridOptions.Editable | GridOptions.AlwaysEditMode)) != 0
-				&& (rows.Options & RowsOptions.CanEditRows) != 0;
+			return !col.ReadOnly && ((options & (GridOptions.Editable | GridOptions.AlwaysEditMode)) != 0
+				|| (rows.Options & RowsOptions.CanEditRows) != 0);
 		}
 
 		/// <summary>Starts an in-place editor on a cell; Enter or leaving commits, Esc cancels.</summary>
@@ -31,14 +31,14 @@ namespace JalveVex.Windows.Forms
 			if (col is BooleanColumn)
 			{
 				object v = col.GetValue(node);
-				Commit(node, col, !(v is bool && (bool)v));
+				Commit(node, col, () => !(v is bool && (bool)v));
 				return;
 			}
 			Control ctl = CreateEditor(col, col.GetValue(node), typed);
 			ShowEditor(ctl, r, delegate(bool commit)
 			{
 				if (commit)
-					Commit(node, col, EditorValue(ctl));
+					Commit(node, col, () => EditorValue(ctl));
 			});
 		}
 
@@ -74,11 +74,12 @@ namespace JalveVex.Windows.Forms
 			return type != null ? TypeDescriptor.GetConverter(type).ConvertFromString(ctl.Text) : ctl.Text;
 		}
 
-		private void Commit(NodeBase node, Column col, object value)
+		private void Commit(NodeBase node, Column col, Func<object> value)
 		{
 			try
 			{
-				col.SetValue(node, value);
+				col.SetValue(node, value());
+				messages.Remove(node);
 			}
 			catch (Exception ex)
 			{
@@ -102,11 +103,12 @@ namespace JalveVex.Windows.Forms
 		}
 
 		private readonly System.Collections.Generic.Dictionary<NodeBase, string> messages = new System.Collections.Generic.Dictionary<NodeBase, string>();
+		private ToolTip messageTip;
 
 		internal string MessageOf(NodeBase node)
 		{
 			string m;
-			return messages.TryGetValue(node, out m) ? m : null;
+			return node != null && messages.TryGetValue(node, out m) ? m : null;
 		}
 
 		/// <summary>Starts dragging the selected rows: one node under typeof(NodeBase), several under typeof(NodeBase[]), with a picture of the rows.</summary>

@@ -265,6 +265,14 @@ namespace JalveVex.Windows.Forms
 				if (ht.HitTest == HitTest.Header && ColumnEdgeAt(ht.port, pt) != null)
 					cursor = Cursors.SizeWE;
 				NodeBase hot = ht.Row >= 0 && ht.port != null ? ht.port.Rows.GetNodeFromRow(ht.Row) : null;
+				string message = ht.HitTest == HitTest.Head ? MessageOf(hot) : null;
+				if (message != null || messageTip != null)
+				{
+					if (messageTip == null)
+						messageTip = new ToolTip();
+					if (messageTip.GetToolTip(this) != (message ?? string.Empty))
+						messageTip.SetToolTip(this, message);
+				}
 				if (hot != hotNode)
 				{
 					hotNode = hot;

@@ -767,7 +767,19 @@ namespace JalveVex.Windows.Forms
 				using (Brush b = new SolidBrush(HeaderColor))
 					g.FillRectangle(b, r);
 				ControlPaint.DrawBorder3D(g, r, Border3DStyle.RaisedInner);
-				if (current)
+				string message = MessageOf(node);
+				if (message != null)
+				{
+					Rectangle m = new Rectangle(r.X + (r.Width - 12) / 2, r.Y + (r.Height - 12) / 2, 12, 12);
+					g.FillEllipse(Brushes.Red, m);
+					using (StringFormat sf = new StringFormat())
+					using (Font bold = new Font(Font, FontStyle.Bold))
+					{
+						sf.Alignment = sf.LineAlignment = StringAlignment.Center;
+						g.DrawString("!", bold, Brushes.White, m, sf);
+					}
+				}
+				else if (current)
 				{
 					int cx = r.X + r.Width / 2, cy = r.Y + r.Height / 2;
 					int d = RightToLeft == RightToLeft.Yes ? -1 : 1;

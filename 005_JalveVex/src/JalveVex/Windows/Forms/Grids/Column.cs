@@ -798,5 +798,11 @@ namespace JalveVex.Windows.Forms.Grids
 		public PropertyEditColumn(string propertyName) : base(propertyName)
 		{
 		}
+
+		/// <summary>The value as its type's converter writes it.</summary>
+		internal override string FormatValue(object value)
+		{
+			return value == null ? string.Empty : TypeDescriptor.GetConverter(value).ConvertToString(value);
+		}
 	}
 }
