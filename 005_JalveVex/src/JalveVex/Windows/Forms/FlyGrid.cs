@@ -832,7 +832,7 @@ namespace JalveVex.Windows.Forms
 				DrawOutlineButton(g, port.Mirror(new Rectangle(r.X + hc.ButtonLeft(node), r.Y, HierachyColumn.ButtonSize, r.Height), r), node.Expanded);
 		}
 
-		internal void DrawRowLines(Graphics g, FlyGridViewPort port, Rectangle rowRect)
+		internal void DrawRowLines(Graphics g, FlyGridViewPort port, Rectangle rowRect, int leftCol, int rightCol)
 		{
 			bool horizontal = (rows.Options & RowsOptions.FullHorizontalLines) != 0 || (options & GridOptions.ShowFrameBetweenRows) != 0;
 			bool vertical = (rows.Options & RowsOptions.FullVerticalLines) != 0 || (options & GridOptions.ShowFrameBetweenCols) != 0;
@@ -843,9 +843,8 @@ namespace JalveVex.Windows.Forms
 				if (horizontal)
 					g.DrawLine(p, rowRect.Left, rowRect.Bottom - 1, rowRect.Right - 1, rowRect.Bottom - 1);
 				if (vertical && style != GridStyle.Outlook2000)
-					for (int i = 0; i < port.Columns.VisibleColumns.Length; i++)
+					for (int i = Math.Max(0, leftCol); i <= rightCol; i++)
 					{
-						Rectangle c = port.GetRectangle(Point.Empty, port.bounds, i, 0);
 						int l, r, cl, cr;
 						if (!port.ColumnSpan(i, out l, out r, out cl, out cr) || r > cr || r <= cl)
 							continue;

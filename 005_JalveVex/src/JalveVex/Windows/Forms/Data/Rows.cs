@@ -75,6 +75,7 @@ namespace JalveVex.Windows.Forms.Data
 		private bool virtualMode;
 		private List<RowRef> visible;
 		private int[] tops;
+		private Column[] autoColumns;
 		private List<NodeBase> ungrouped;
 		private object dataSource;
 		private string dataMember;
@@ -390,6 +391,7 @@ namespace JalveVex.Windows.Forms.Data
 				List<RowRef> rows = Visible;
 				if (tops == null)
 				{
+					autoColumns = columns != null ? Array.FindAll(columns.VisibleColumns, c => c is IAutoHeightColumn) : new Column[0];
 					int[] t = new int[rows.Count + 1];
 					for (int i = 0; i < rows.Count; i++)
 						t[i + 1] = t[i] + RowHeight(rows[i].Coll.Peek(rows[i].Index));
@@ -412,13 +414,10 @@ namespace JalveVex.Windows.Forms.Data
 			{
 				if (node.height > 0 && RowSizing != RowSizing.EqualRows)
 					h = node.height;
-				if (columns != null)
-					foreach (Column col in columns.VisibleColumns)
-					{
-						IAutoHeightColumn auto = col as IAutoHeightColumn;
-						if (auto != null)
-							h = Math.Max(h, auto.GetCellHeight(this, node));
-					}
+				if (autoColumns == null && columns != null)
+					autoColumns = Array.FindAll(columns.VisibleColumns, c => c is IAutoHeightColumn);
+				foreach (Column col in autoColumns ?? new Column[0])
+					h = Math.Max(h, ((IAutoHeightColumn)col).GetCellHeight(this, node));
 			}
 			return h;
 		}
@@ -447,6 +446,7 @@ namespace JalveVex.Windows.Forms.Data
 		{
 			visible = null;
 			tops = null;
+			autoColumns = null;
 			if (master != null)
 				master.Changed();
 			if (grid != null)
