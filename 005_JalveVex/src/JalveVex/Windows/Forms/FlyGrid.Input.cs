@@ -148,7 +148,7 @@ namespace JalveVex.Windows.Forms
 			SelectRow(ht, ht.Col, ModifierKeys);
 			if (e.Clicks == 2 && node.HasChildren)
 				ToggleExpanded(node);
-			else if ((wasFocused || col.EditorStyle == EditorStyle.OnClick || col is BooleanColumn) && ModifierKeys == Keys.None)
+			else if ((wasFocused || col.EditorStyle == EditorStyle.OnClick || col is BooleanColumn || (options & GridOptions.AlwaysEditMode) != 0) && ModifierKeys == Keys.None)
 				BeginEdit(port, node, col, null);
 			dragNode = node;
 			dragMode = (rows.Options & RowsOptions.AllowDrag) != 0 || ItemDragDrop != null ? DragMode.RowDrag : DragMode.Select;

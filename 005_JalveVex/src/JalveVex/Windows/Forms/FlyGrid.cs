@@ -711,6 +711,13 @@ namespace JalveVex.Windows.Forms
 		internal void DrawColumnHeader(Graphics g, FlyGridViewPort port, Column col, Rectangle r)
 		{
 			DrawHeaderCell(g, r, col.Selected);
+			if ((port.Columns.Options & ColumnsOptions.ShowSizeMarks) != 0 && col.AllowSizing)
+			{
+				// A grip at the sizing edge.
+				int x = RightToLeft == RightToLeft.Yes ? r.Left + 2 : r.Right - 4;
+				for (int y = r.Top + 4; y < r.Bottom - 4; y += 3)
+					g.FillRectangle(SystemBrushes.ControlDark, x, y, 2, 2);
+			}
 			bool rtl = RightToLeft == RightToLeft.Yes;
 			int marks = 0;
 			if ((options & GridOptions.EnableFilter) != 0 && col.AllowFiltering)
@@ -857,7 +864,7 @@ namespace JalveVex.Windows.Forms
 
 		internal void DrawFocus(CellDrawInfo dci, Column col)
 		{
-			if (dci.node == focusedNode && Focused && (col == focusedColumn || (focusedColumn == null && dci.col == dci.leftCol))
+			if (dci.node == focusedNode && (Focused || (rows.Options & RowsOptions.LeaveGridFocusedCell) != 0) && (col == focusedColumn || (focusedColumn == null && dci.col == dci.leftCol))
 				&& (options & GridOptions.FullRowSelect) == 0)
 				ControlPaint.DrawFocusRectangle(dci.g, dci.cellRect);
 		}

@@ -418,7 +418,7 @@ namespace JalveVex.Windows.Forms
 					((ICustomDrawNode)node).PaintNode(dci);
 				else
 					PaintCells(dci, leftCol, rightCol);
-				grid.DrawRowLines(g, this, rowRect, leftCol, rightCol);
+				grid.DrawRowLines(g, this, rowRect, node is ISeparatorNode ? -1 : leftCol, node is ISeparatorNode ? -2 : rightCol);
 				if (HeadWidth > 0)
 					grid.DrawRowHeader(g, ToClient(new Rectangle(0, top, HeadWidth, own)), node);
 				NestedGridNode nested = node as NestedGridNode;
