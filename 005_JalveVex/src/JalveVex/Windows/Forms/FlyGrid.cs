@@ -468,6 +468,12 @@ namespace JalveVex.Windows.Forms
 			OnLayoutChanged();
 		}
 
+		protected override void OnFontChanged(EventArgs e)
+		{
+			base.OnFontChanged(e);
+			OnLayoutChanged();
+		}
+
 		/// <summary>Shows the scroll bars the active pane needs and places them.</summary>
 		private void UpdateScrollBars()
 		{
