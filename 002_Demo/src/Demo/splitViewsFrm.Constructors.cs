@@ -17,7 +17,7 @@ namespace Demo
 		private System.Windows.Forms.CheckBox verticalSplitterBarChkBox;
 		/// <summary>
 		/// The ValueChanged handlers copy the spinner values into the grid's fixed column counts.
-		/// They refuse the change once no unfixed visible column remains.
+		/// They refuse a change that would leave no unfixed visible column.
 		/// </summary>
 		private System.Windows.Forms.NumericUpDown leftFixedColsNum;
 		private System.Windows.Forms.Label leftFixedColsLbl;

@@ -124,11 +124,11 @@ namespace Demo
 
 		private void leftFixedColsNum_ValueChanged(object sender, EventArgs e)
 		{
-			// The new count is applied only while at least one visible column is still unfixed.
+			// The new count is applied only while at least one visible column would stay unfixed.
 			// Otherwise the spinner is set back to the grid's count, which raises ValueChanged
 			// once more and then stops, because the value no longer changes.
 			if(this.splitViewsGrid.Columns.VisibleColumns.Length -
-				(this.splitViewsGrid.Columns.RightFixedColumns + this.splitViewsGrid.Columns.LeftFixedColumns) > 0
+				(this.splitViewsGrid.Columns.RightFixedColumns + (int) this.leftFixedColsNum.Value) > 0
 			   )
 			{
 				this.splitViewsGrid.Columns.LeftFixedColumns = (int) this.leftFixedColsNum.Value;
@@ -142,7 +142,7 @@ namespace Demo
 		private void rightfixedColsNum_ValueChanged(object sender, EventArgs e)
 		{
 			if(this.splitViewsGrid.Columns.VisibleColumns.Length -
-				(this.splitViewsGrid.Columns.RightFixedColumns + this.splitViewsGrid.Columns.LeftFixedColumns) > 0
+				((int) this.rightfixedColsNum.Value + this.splitViewsGrid.Columns.LeftFixedColumns) > 0
 			   )
 			{
 				this.splitViewsGrid.Columns.RightFixedColumns = (int) this.rightfixedColsNum.Value;

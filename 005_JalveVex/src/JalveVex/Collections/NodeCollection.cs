@@ -191,6 +191,10 @@ namespace JalveVex.Collections
 			Rows rows = owner.GetRows();
 			if (rows != null)
 				rows.OnNodesChanged();
+			// The children of an expanded nested row are the rows of its port.
+			NestedGridNode holder = owner as NestedGridNode;
+			if (holder != null && holder.nestedPort != null)
+				holder.nestedPort.Rows.OnNodesChanged();
 		}
 
 		#region IList

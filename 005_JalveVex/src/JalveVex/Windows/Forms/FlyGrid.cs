@@ -67,7 +67,7 @@ namespace JalveVex.Windows.Forms
 		public GridOptions Options
 		{
 			get { return options; }
-			set { options = value; OnLayoutChanged(); }
+			set { options = value; rows.Changed(); }
 		}
 
 		[DefaultValue(GridStyle.JalveVex)]
@@ -306,6 +306,7 @@ namespace JalveVex.Windows.Forms
 			{
 				FitColumns(columns);
 				OnLayoutChanged();
+				UpdateScrollBars();
 			}
 		}
 
