@@ -293,11 +293,6 @@ namespace JalveVex.Windows.Forms
 		#endregion
 
 		#region Init and update
-		public override void BeginInit()
-		{
-			base.BeginInit();
-		}
-
 		/// <summary>Applies the fit modes and lays the grid out, then lets it request rows.</summary>
 		public override void EndInit()
 		{
