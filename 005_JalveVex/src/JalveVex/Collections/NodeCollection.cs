@@ -190,11 +190,11 @@ namespace JalveVex.Collections
 		{
 			Rows rows = owner.GetRows();
 			if (rows != null)
-				rows.OnNodesChanged();
+				rows.Changed();
 			// The children of an expanded nested row are the rows of its port.
 			NestedGridNode holder = owner as NestedGridNode;
 			if (holder != null && holder.nestedPort != null)
-				holder.nestedPort.Rows.OnNodesChanged();
+				holder.nestedPort.Rows.Changed();
 		}
 
 		#region IList

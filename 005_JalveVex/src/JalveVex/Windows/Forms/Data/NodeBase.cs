@@ -158,7 +158,7 @@ namespace JalveVex.Windows.Forms.Data
 				SetState(NodeState.Expanded, value);
 				Rows r = GetRows();
 				if (r != null)
-					r.OnNodesChanged();
+					r.Changed();
 			}
 		}
 

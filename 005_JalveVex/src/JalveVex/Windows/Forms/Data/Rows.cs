@@ -430,18 +430,13 @@ namespace JalveVex.Windows.Forms.Data
 			return grid.GetNestedPort(nested, columns).TotalHeight + FlyGridViewPort.NestedMargin;
 		}
 
-		/// <summary>Called when nodes, options or heights change: the shown rows are rebuilt.</summary>
-		internal void OnNodesChanged()
-		{
-			Changed();
-		}
-
 		internal void OnSelectionChanged()
 		{
 			if (grid != null)
 				grid.OnRowsSelectionChanged();
 		}
 
+		/// <summary>Called when nodes, options or heights change: the shown rows are rebuilt.</summary>
 		internal void Changed()
 		{
 			visible = null;
