@@ -232,6 +232,7 @@ public class DemoTests
 			Assert.Equal(3, port.RowCount);
 			Assert.Equal(19, g.Columns.Items.Count);
 			Assert.Equal(new[] { 1, 1 }, new[] { g.Columns.LeftFixedColumns, g.Columns.RightFixedColumns });
+			Assert.Equal(HitTest.Header, g.GetHitTestInfoAt(UI.Header(port, 1).X, UI.Header(port, 1).Y).HitTest);	// GridOptions.ShowColumnHeaders
 			Assert.Equal("00000010:", Hex(port, 0, 1));
 			Assert.Equal(new[] { "30", "37", " ", "38", "0123456789......" }, new[] { 1, 8, 9, 10, 18 }.Select(c => Hex(port, c, 0)));
 			Assert.Equal("", Hex(port, 10, 2));

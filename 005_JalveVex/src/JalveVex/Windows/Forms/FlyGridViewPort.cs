@@ -65,7 +65,7 @@ namespace JalveVex.Windows.Forms
 		#region Layout
 		internal int HeaderHeight
 		{
-			get { return (columns.Options & ColumnsOptions.ShowCaptions) != 0 ? Math.Max(rows.DefaultRowHeight, grid.Font.Height + 6) : 0; }
+			get { return (columns.Options & ColumnsOptions.ShowCaptions) != 0 || (grid.Options & GridOptions.ShowColumnHeaders) != 0 ? Math.Max(rows.DefaultRowHeight, grid.Font.Height + 6) : 0; }
 		}
 
 		internal int HeadWidth
