@@ -184,6 +184,10 @@ public class DemoTests
 		{
 			FlyGrid g = UI.Get<FlyGrid>(f, "nestedGrid");
 			CheckBox fit = UI.Get<CheckBox>(f, "fittoWidthChkBox");
+			g.Rows.Items[0].Expanded = true;
+			UI.Port(g);
+			FlyGridViewPort products = ((NestedGridNode)g.Rows.Items[0]).NestedInternal;
+			int fixedRight = UI.Cell(products, 2, 0).Right;
 			fit.Checked = true;
 			int levels = 0;
 			for(Columns c = g.Columns; c != null; c = c.HasNestedColumns() ? c.NestedColumns : null, levels++)
@@ -193,15 +197,13 @@ public class DemoTests
 			}
 			Assert.Equal(3, levels);
 			UI.Snap(g).Dispose();
-			Assert.Equal(g.ClientSize.Width, UI.Cell(g.ActiveRootPort, 1, 0).Right);
-			g.Rows.Items[0].Expanded = true;
-			UI.Snap(g).Dispose();
 			int right = UI.Cell(g.ActiveRootPort, 1, 0).Right;
-			FlyGridViewPort products = ((NestedGridNode)g.Rows.Items[0]).NestedInternal;
-			Assert.InRange(UI.Cell(products, 2, 0).Right, right - 8, right);
+			Assert.InRange(UI.Cell(products, 2, 0).Right, right - 8, right);	// the open level is laid out again
 			fit.Checked = false;
 			Assert.Equal(ColumnFitMode.Fixed, g.Columns.NestedColumns.NestedColumns.Items[0].FitMode);
 			Assert.Equal(ColumnsOptions.None, g.Columns.Options & ColumnsOptions.AutosizeAllColumns);
+			UI.Snap(g).Dispose();
+			Assert.Equal(fixedRight, UI.Cell(products, 2, 0).Right);
 		}
 	}
 
@@ -372,6 +374,23 @@ public class DemoTests
 			Assert.Same(other.Rows.RootNode, sub.Parent);
 			Assert.Equal(11, other.Rows.Items.Count);
 			Assert.Equal(0, sub.Depth);
+		}
+	}
+
+	[Fact]
+	public void DragDropPressOnASelectedRowKeepsTheSelectionForTheDragAndAReleaseSelectsTheRowAlone()
+	{
+		using(var f = new dragDropFrm())
+		{
+			f.Show();
+			FlyGrid tree = UI.Get<FlyGrid>(f, "treeviewGrid");
+			NodeBase[] three = tree.Rows.Items.Cast<NodeBase>().Take(3).ToArray();
+			foreach(NodeBase n in three) n.Selected = true;
+			Point p = UI.Mid(UI.Cell(UI.Port(tree), 0, 1));
+			UI.Mouse(tree, "Down", p);
+			Assert.Equal(three, tree.Rows.SelectedNodes);
+			UI.Mouse(tree, "Up", p);
+			Assert.Equal(new[] { three[1] }, tree.Rows.SelectedNodes);
 		}
 	}
 

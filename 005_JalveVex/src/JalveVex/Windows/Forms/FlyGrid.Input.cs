@@ -19,6 +19,7 @@ namespace JalveVex.Windows.Forms
 		private NodeBase dragNode;
 		private int dragSize;
 		private int anchorRow = -1, anchorCol = -1;
+		private bool selectOnRelease;
 
 		protected override bool IsInputKey(Keys keyData)
 		{
@@ -145,7 +146,11 @@ namespace JalveVex.Windows.Forms
 				}
 			}
 			bool wasFocused = node == focusedNode && col == focusedColumn;
-			SelectRow(ht, ht.Col, ModifierKeys);
+			// A plain press on a selected row keeps the selection, so that a drag carries all of it;
+			// a release without a drag selects the row alone.
+			selectOnRelease = node.Selected && ModifierKeys == Keys.None && (rows.Options & RowsOptions.AllowDrag) != 0;
+			if (!selectOnRelease)
+				SelectRow(ht, ht.Col, ModifierKeys);
 			if (e.Clicks == 2 && node.HasChildren)
 				ToggleExpanded(node);
 			else if ((wasFocused || col.EditorStyle == EditorStyle.OnClick || col is BooleanColumn || (options & GridOptions.AlwaysEditMode) != 0) && ModifierKeys == Keys.None)
@@ -299,6 +304,8 @@ namespace JalveVex.Windows.Forms
 			DragMode mode = dragMode;
 			dragMode = DragMode.None;
 			HitTestInfo ht = GetHitTestInfoAt(e.X, e.Y);
+			if (mode == DragMode.RowDrag && selectOnRelease)
+				SelectRow(dragHit, dragHit.Col, Keys.None);
 			if (mode == DragMode.HeaderPress && ht.HitTest == HitTest.Header && ht.port == dragHit.port && ht.port.Columns.VisibleColumns[ht.Col] == dragColumn
 				&& (ModifierKeys & Keys.Alt) == 0)
 				SortByColumn(ht.port, dragColumn, ModifierKeys);

@@ -33,6 +33,8 @@ namespace JalveVex.Windows.Forms
 		private int updateCount;
 		private bool layoutDirty = true;
 		private Rows fitRows;
+		/// <summary>Counts layout changes; each port, nested ones too, lays its columns out again after one.</summary>
+		internal int layoutVersion;
 		private readonly HScrollBar hbar = new HScrollBar();
 		private readonly VScrollBar vbar = new VScrollBar();
 		private readonly List<FlyGridViewPort> panes = new List<FlyGridViewPort>();
@@ -339,6 +341,7 @@ namespace JalveVex.Windows.Forms
 
 		internal void OnLayoutChanged()
 		{
+			layoutVersion++;
 			foreach (FlyGridViewPort pane in panes)
 				pane.InvalidateLayout();
 			layoutDirty = true;
@@ -379,11 +382,15 @@ namespace JalveVex.Windows.Forms
 				object childList = RowBinding.ChildList(node, parentColumns.HasNestedColumns() ? parentColumns.NestedColumns.NestedDataMember : null);
 				if (childList != null)
 					nestedRows.SetDataBinding(childList, null);
-				// The level's fitted columns also fit the rows of each nested port as it opens.
+				// The level's fitted columns also fit the rows of each nested port as it opens: the first
+				// port sets a column's width, later ones only widen it.
 				fitRows = nestedRows;
 				foreach (Column col in nestedRows.columns.Items)
 					if (col.FitMode == ColumnFitMode.AllText || col.FitMode == ColumnFitMode.Fill)
-						col.Width = Math.Max(col.Width, col.CalcFitToTextModeInternal());
+					{
+						col.Width = col.portFitted ? Math.Max(col.Width, col.CalcFitToTextModeInternal()) : col.CalcFitToTextModeInternal();
+						col.portFitted = true;
+					}
 				fitRows = null;
 			}
 			return node.nestedPort;

@@ -26,7 +26,7 @@ namespace JalveVex.Windows.Forms
 		internal Rectangle bounds;
 		internal int scrollX, scrollY;
 		private int[] colX;
-		private int layoutWidth = -1;
+		private int layoutWidth = -1, layoutVersion = -1;
 
 		internal FlyGridViewPort(FlyGrid grid, Rows rows, Columns columns, NestedGridNode holder)
 		{
@@ -90,7 +90,7 @@ namespace JalveVex.Windows.Forms
 			get
 			{
 				int width = bounds.Width;
-				if (colX == null || layoutWidth != width)
+				if (colX == null || layoutWidth != width || layoutVersion != grid.layoutVersion)
 				{
 					Column[] cols = columns.VisibleColumns;
 					int[] w = new int[cols.Length];
@@ -134,6 +134,7 @@ namespace JalveVex.Windows.Forms
 					}
 					colX = x;
 					layoutWidth = width;
+					layoutVersion = grid.layoutVersion;
 				}
 				return colX;
 			}

@@ -33,6 +33,8 @@ namespace JalveVex.Windows.Forms.Grids
 		private StringTrimming trimming = StringTrimming.EllipsisCharacter;
 		private SortOrder sortOrder;
 		internal bool selected;
+		/// <summary>Whether an opened nested port has fitted the column to its rows.</summary>
+		internal bool portFitted;
 		private readonly StringFormat stringFormat = new StringFormat();
 		private readonly FilterCollection filters = new FilterCollection();
 
@@ -393,7 +395,7 @@ namespace JalveVex.Windows.Forms.Grids
 		{
 			if (!dci.customForeColor.IsEmpty)
 				return dci.customForeColor;
-			if (dci.cellSelected && (dci.Focused || dci.grid.FlyGrid.Stylist == null))
+			if (dci.cellSelected && (dci.Focused || dci.grid.FlyGrid.Stylist == null && (dci.grid.FlyGrid.Rows.Options & RowsOptions.PaintLeave) == 0))
 				return dci.grid.FlyGrid.SelectedForeColor;
 			return CellForeColor.IsEmpty ? dci.grid.FlyGrid.ForeColor : CellForeColor;
 		}
