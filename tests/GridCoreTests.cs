@@ -224,6 +224,18 @@ public class GridCoreTests : IDisposable
 	}
 
 	[Fact]
+	public void ShiftAndCtrlHeaderClicksAddToAndRemoveFromTheSortThatRowsSortMade()
+	{
+		Column a = new Column("A") { SortOrder = SortOrder.Descending }, b = new Column("B");
+		FlyGridViewPort port = Fill(new[] { new Node(new object[] { 1, "y" }), new Node(new object[] { 2, "z" }), new Node(new object[] { 1, "x" }) }, a, b);
+		g.Rows.Sort(new[] { a });
+		UI.Call(g, "SortByColumn", port, b, Keys.Shift);
+		Assert.Equal(new object[] { "z", "x", "y" }, UI.Cells(Top, 1));
+		UI.Call(g, "SortByColumn", port, a, Keys.Control);
+		Assert.Equal(new object[] { "x", "y", "z" }, UI.Cells(Top, 1));
+	}
+
+	[Fact]
 	public void GroupWithoutOptionsMakesGroupRowsAndUngroupRestoresTheRows()
 	{
 		Column k = new Column("K"), v = new Column("V");
@@ -425,6 +437,21 @@ public class GridCoreTests : IDisposable
 		g.ClearSplits();
 		Assert.Null(g.HSplitterPosition);
 		Assert.Same(g.GetHitTestInfoAt(50, 30).port, g.GetHitTestInfoAt(350, 30).port);
+	}
+
+	[Fact]
+	public void TheScrollBarMovesThePaneThatAClickMadeActive()
+	{
+		Fill(Enumerable.Range(0, 100).Select(i => N(i)).ToArray());
+		g.AddSplit(new SplitView(Direction.Vertical, 120));
+		UI.Snap(g).Dispose();
+		VScrollBar bar = g.Controls.OfType<VScrollBar>().Single();
+		Action<int> scroll = v => { bar.Value = v; UI.Call(bar, "OnScroll", new ScrollEventArgs(ScrollEventType.SmallIncrement, v)); };
+		UI.Tap(g, new Point(50, 60));
+		scroll(10 * bar.SmallChange);
+		UI.Tap(g, new Point(50, 250));	// another row: a click on the focused cell would open its editor
+		scroll(bar.Value + bar.SmallChange);
+		Assert.Equal(new[] { 10, 1 }, new[] { 60, 250 }.Select(y => UI.Get<int>(g.GetHitTestInfoAt(50, y).port, "scrollY") / bar.SmallChange));
 	}
 
 	[Fact]

@@ -71,8 +71,12 @@ namespace JalveVex.Windows.Forms
 			dragHit = ht;
 			if (ht.port != null && ht.HitTest != HitTest.None)
 				activePort = ht.port;
-			if (ht.port != null && ht.port.holder == null)
+			if (ht.port != null && ht.port.holder == null && ht.port != activePane)
+			{
+				// The scroll bars show and move the active pane.
 				activePane = ht.port;
+				UpdateScrollBars();
+			}
 			if (ht.HitTest == HitTest.Header)
 				HeaderMouseDown(ht, e);
 			else if (ht.HitTest == HitTest.Head)

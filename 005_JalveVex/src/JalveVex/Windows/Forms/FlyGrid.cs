@@ -670,7 +670,8 @@ namespace JalveVex.Windows.Forms
 					continue;
 				Rectangle r = horizontal ? new Rectangle(area.Left + split.Position, area.Top, SplitterWidth, area.Height)
 					: new Rectangle(area.Left, area.Top + split.Position, area.Width, SplitterWidth);
-				if (!Styled(Parts.SplitBar, g, r, (int)(horizontal ? SplitBarState.SplitHorizontal : SplitBarState.SplitVertical)))
+				// A Horizontal split's bar runs vertically, which the stylist calls SplitVertical.
+				if (!Styled(Parts.SplitBar, g, r, (int)(horizontal ? SplitBarState.SplitVertical : SplitBarState.SplitHorizontal)))
 					ControlPaint.DrawButton(g, r, ButtonState.Normal);
 			}
 		}

@@ -450,9 +450,14 @@ namespace JalveVex.Windows.Forms.Data
 		#endregion
 
 		#region Sorting and grouping
-		/// <summary>Sorts every level of the tree by the columns, each in its own SortOrder.</summary>
+		/// <summary>Sorts every level of the tree by the columns, each in its own SortOrder; they become the sort that header clicks add to.</summary>
 		public void Sort(Column[] columns)
 		{
+			if (this.columns != null)
+			{
+				this.columns.sortKeys.Clear();
+				this.columns.sortKeys.AddRange(columns);
+			}
 			if (root == null || root.Items.isVirtual)
 				return;
 			SortLevel(root.Items, columns);
