@@ -342,8 +342,6 @@ namespace JalveVex.Windows.Forms
 		internal void OnLayoutChanged()
 		{
 			layoutVersion++;
-			foreach (FlyGridViewPort pane in panes)
-				pane.InvalidateLayout();
 			layoutDirty = true;
 			if (initCount == 0 && updateCount == 0)
 				Invalidate();
