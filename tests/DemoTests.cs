@@ -133,11 +133,13 @@ public class DemoTests
 			Assert.Equal(SortOrder.Ascending, g.Columns.Items[1].SortOrder);
 			Assert.Equal(new object[] { "Grains/Cereals", "Dairy Products", "Confections" }, UI.Cells(UI.Nodes(g.ActiveRootPort).Take(3), 0));
 			Assert.Equal("Condiments", g.Rows.Items[7].GetCellValue(0));
-			g.Rows.Items[0].Expanded = true;	// products of table 0, sorted by Quantity Per Unit
+			g.Rows.Items[6].Expanded = true;	// Beverages keeps its products wherever it is sorted to
+			g.Rows.Items[2].Expanded = true;	// Confections' products, sorted by name
 			UI.Snap(g).Dispose();
-			FlyGridViewPort products = ((NestedGridNode)g.Rows.Items[0]).NestedInternal;
-			UI.Tap(g, UI.Header(products, 2));
-			Assert.Equal(new object[] { "Chai", "Guaraná Fantástica", "Chang" }, UI.Cells(UI.Nodes(products), 0));
+			Assert.Equal("Chai", ((NestedGridNode)g.Rows.Items[6]).NestedInternal.Rows.Items[0].GetCellValue(0));
+			FlyGridViewPort products = ((NestedGridNode)g.Rows.Items[2]).NestedInternal;
+			UI.Tap(g, UI.Header(products, 0));
+			Assert.Equal(new object[] { "Ipoh Coffee", "Lakkalikööri", "Laughing Lumberjack Lager", "Outback Lager", "Rhönbräu Klosterbier" }, UI.Cells(UI.Nodes(products), 0));
 		}
 	}
 
@@ -290,6 +292,8 @@ public class DemoTests
 			UI.Get<TrackBar>(f, "alphaBlendTrackBar").Value = 40;
 			UI.Click(f, "alphaBlendTrackBar_Scroll");
 			Assert.Equal(0.4, g.Opacity, 6);
+			UI.Click(f, "fillGridBtn_Click");	// a second fill rebuilds the same grid
+			Assert.Equal(18, g.Columns.Items.Count);
 		}
 	}
 
@@ -457,6 +461,11 @@ public class DemoTests
 				Assert.Equal(File.GetLastWriteTime(Path.Combine(root, "a", "big.bin")).ToShortDateString(), files.Columns.Items[2].GetTextValue(files.Rows.Items[0]));
 				top.Expanded = false;
 				Assert.Equal(0, top.Items.Count);
+				top.Expanded = true;	// a listed folder that has gone since expands to nothing
+				NodeBase gone = top.Items.Cast<NodeBase>().First(n => (string)n.Value == "b");
+				Directory.Delete(Path.Combine(root, "b"));
+				gone.Expanded = true;
+				Assert.False(gone.HasChildren);
 			}
 		}
 		finally { Directory.Delete(root, true); }

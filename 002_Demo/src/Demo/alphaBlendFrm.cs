@@ -166,6 +166,7 @@ namespace Demo
 			//grid configuration setting changes are forbiden
 			grid.BeginInit();
 			grid.Rows.Items.Clear();
+			grid.Columns.Items.Clear();
 			grid.Style = GridStyle.JalveVex;
 			//////prepare columns
 			for(int i=0;i<18;i++)
@@ -271,23 +272,39 @@ namespace Demo
 			DirectoryInfo dir=new DirectoryInfo(path);
 			string dirPath=FindPath(dir);
 
-			OpenFileDialog fd=new OpenFileDialog();
-			fd.Filter=allFilters;
-			// Falls back to the executable's folder when no Graphics folder is found.
-			fd.InitialDirectory=dirPath!=null?dirPath:path;
-			if(fd.ShowDialog()==DialogResult.OK)
+			using(OpenFileDialog fd=new OpenFileDialog())
 			{
-				alphaBlendGrid.BackgroundImage=Image.FromFile(fd.FileName);
-			}	
+				fd.Filter=allFilters;
+				// Falls back to the executable's folder when no Graphics folder is found.
+				fd.InitialDirectory=dirPath!=null?dirPath:path;
+				if(fd.ShowDialog()==DialogResult.OK)
+				{
+					try
+					{
+						// A copy of the image is shown, so the file is not kept locked, and the
+						// image shown before is released.
+						Image old=alphaBlendGrid.BackgroundImage;
+						using(Image img=Image.FromFile(fd.FileName))
+							alphaBlendGrid.BackgroundImage=new Bitmap(img);
+						if(old!=null) old.Dispose();
+					}
+					catch(Exception x)
+					{
+						MessageBox.Show(x.Message, "Exception Occured:");
+					}
+				}	
+			}
 		}
 
 		private void setBackColorBtn_Click(object sender, System.EventArgs e)
 		{
-			ColorDialog color=new ColorDialog();
-			color.Color=alphaBlendGrid.BackColor;
-			if(color.ShowDialog()==DialogResult.OK)
+			using(ColorDialog color=new ColorDialog())
 			{
-				alphaBlendGrid.BackColor=color.Color;
+				color.Color=alphaBlendGrid.BackColor;
+				if(color.ShowDialog()==DialogResult.OK)
+				{
+					alphaBlendGrid.BackColor=color.Color;
+				}
 			}
 		}
 

@@ -160,7 +160,7 @@ namespace Demo
 			PropertyDescriptorCollection props = TypeDescriptor.GetProperties(typeof(RowData));
 			// Sorts by property name, so the remaining columns appear alphabetically after the
 			// name column.
-			props.Sort();
+			props = props.Sort();
 			//Create grid columns from properties
 			ArrayList columns=new ArrayList();
 			Column nameCol=null;

@@ -322,11 +322,10 @@ namespace Demo
 		private void ReconnectNestedcolumns(Columns cols)
 		{
 			string relationName = ordersBtn.Checked ? "CustomersOrders" : "CustomersShipment";
-			// NestedDataMember is set before the columns are rebuilt here, unlike InitColumns,
-			// which sets it last.
-			cols.NestedDataMember = relationName;
 			DataTable dataTable = ordersBtn.Checked ? Data.Tables["Orders"] : Data.Tables["ShipmentDetails"];
 			InitColumnsFor(cols, dataTable, null, relationName);
+			// As in InitColumns, the nested data member is set after the columns are rebuilt.
+			cols.NestedDataMember = relationName;
 			// The nested rows are expanded again so the new details are visible right after a
 			// switch.
 			cols.GetOwner().Rows.ExpandAll();

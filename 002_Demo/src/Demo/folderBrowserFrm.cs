@@ -125,7 +125,7 @@ namespace Demo
 			internal struct SHFILEINFO		// structure for getting shell info about the file/folder
 			{
 				internal IntPtr  hIcon;
-				internal IntPtr  iIcon;
+				internal int     iIcon;
 				internal uint    dwAttributes;
 
 				[MarshalAs(UnmanagedType.ByValTStr, SizeConst=260)]
@@ -404,7 +404,11 @@ namespace Demo
 						if(value)
 						{
 							string path = GetPath();
-							string[] subDirs = Directory.GetDirectories(path);
+							// A drive that is not ready or a folder that cannot be read expands
+							// to no sub-folders.
+							string[] subDirs;
+							try{subDirs = Directory.GetDirectories(path);}
+							catch{subDirs = new string[0];}
 							hasnoSubDirs = subDirs==null || !(subDirs.Length>0);
 							if(!hasnoSubDirs)
 							{       

@@ -232,7 +232,7 @@ namespace Demo
 			// rows throws.
 			grid.BeginInit();
 
-			grid.Options = GridOptions.EnableFilter | GridOptions.ShowFrameBetweenCells | GridOptions.ShowFrameBetweenRows | GridOptions.ShowFrameBetweenCols | GridOptions.Rows;
+			grid.Options = GridOptions.EnableFilter | GridOptions.ShowFrameBetweenCells | GridOptions.ShowFrameBetweenRows | GridOptions.ShowFrameBetweenCols | GridOptions.SortOnClick | GridOptions.Rows;
 			grid.Columns.Items.Clear();
 			grid.Columns.Options|=ColumnsOptions.AllowColResizingByDbl;
 

@@ -375,11 +375,6 @@ namespace Demo
 				Column[] visColumns = dci.grid.Columns.VisibleColumns;
 				FlyGrid grd = dci.grid.FlyGrid;
 
-                dci.currentBrush = dci.cellSelected ?
-                    (dci.Focused ? SystemBrushes.Highlight : SystemBrushes.Control) 
-                    : NonSelectedBackgroundBrush(dci.row);
-                dci.customForeColor = dci.cellSelected ? SystemColors.Window : Color.Empty;
-
 				for(int col = dci.RightCol; col >= dci.LeftCol; col--)
 				{
 					dci.currentColumn = visColumns[col];
@@ -387,6 +382,10 @@ namespace Demo
 					
 					dci.cellSelected = dci.node.Selected && !dci.Preview 
 						&& (dci.currentColumn.Selected || (grd.Options & (GridOptions.FullRowSelect)) != 0);
+					dci.currentBrush = dci.cellSelected ?
+						(dci.Focused ? SystemBrushes.Highlight : SystemBrushes.Control) 
+						: NonSelectedBackgroundBrush(dci.row);
+					dci.customForeColor = dci.cellSelected ? SystemColors.Window : Color.Empty;
 						
 					dci.cellRect = dci.grid.GetRectangle(dci.Location, dci.ClientRect, col, dci.row);
 					if(dci.cellRect.IsEmpty)

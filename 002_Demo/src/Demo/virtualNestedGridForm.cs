@@ -231,7 +231,7 @@ namespace Demo
 		private bool NodeHasChildren(NodeBase root, NodeBase node)
 		{
 			int depth = GetOverallDepth(node);
-			// Every category index other than 0, 1 and 2 has no product table, so only those three
+			// Only Beverages, Condiments and Confections have a product table, so only those three
 			// category rows show an expander. Every product row has sale details, because level 2
 			// ignores the index.
 			object[] vals = data.GetData(node.Index, depth+1);
@@ -388,9 +388,9 @@ namespace Demo
 			}
 			else if (column.Owner == grid.Columns.NestedColumns)
 			{
-				// Only the first category's product table is sorted here, whatever category is
-				// expanded.
-				rootData = data.GetData(0, 1);
+				// The product table of the category whose nested grid was clicked is sorted.
+				INestedRoot nestedRoot = grid.ActivePort.Rows.RootNode as INestedRoot;
+				rootData = data.GetData((nestedRoot.Holder as NodeBase).Index, 1);
 			}
 			else
 			{
@@ -478,11 +478,13 @@ namespace Demo
 					case 0: return this.productCategoriesData;
 					case 1: 
 					{
-						switch (index) 
+						// The product table goes with the category row, wherever sorting has
+						// moved that row.
+						switch (productCategoriesData[index][0]) 
 						{
-							case 0: return this.productsData0;
-							case 1: return this.productsData1;
-							case 2: return this.productsData2;
+							case "Beverages": return this.productsData0;
+							case "Condiments": return this.productsData1;
+							case "Confections": return this.productsData2;
 						}
 						return null;
 					}
