@@ -147,6 +147,9 @@ public class DesignTimeTests : IDisposable
 			Field<CheckBox>(numbers, "separatorCheckBox").Checked = true;
 			Field<ListBox>(numbers, "negativeFormatListBox").SelectedIndex = 0;
 			Assert.Equal("'Ό''dm'00'Ώ''Ό''dm'00'ΐ'", Result(numbers));
+			Field<ListBox>(numbers, "kindListBox").SelectedIndex = 2;	// Currency: a symbol with a dot shows as written
+			Field<TextBox>(numbers, "currencySymbolTextBox").Text = "kr.";
+			Assert.StartsWith("kr.", 1234.4321.ToString(Result(numbers)));
 			Field<ListBox>(numbers, "kindListBox").SelectedIndex = 3;	// Percent
 			Field<NumericUpDown>(numbers, "percentDecimalsUpDown").Value = 0;
 			Assert.Equal("'Ί'", Result(numbers));

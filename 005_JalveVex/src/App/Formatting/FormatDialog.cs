@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Globalization;
+using System.Text.RegularExpressions;
 
 namespace App.Formatting
 {
@@ -432,11 +433,13 @@ namespace App.Formatting
 		/// </summary>
 		internal static string PickDateTimeFormat(string format)
 		{
-			FormatDialog dialog = new FormatDialog();
-			dialog.ShowDateTimeOptions();
-			if (dialog.ShowDialog() == DialogResult.OK)
+			using (FormatDialog dialog = new FormatDialog())
 			{
-				return dialog.Result;
+				dialog.ShowDateTimeOptions();
+				if (dialog.ShowDialog() == DialogResult.OK)
+				{
+					return dialog.Result;
+				}
 			}
 			return format;
 		}
@@ -446,11 +449,13 @@ namespace App.Formatting
 		/// </summary>
 		internal static string PickNumberFormat(string format)
 		{
-			FormatDialog dialog = new FormatDialog();
-			dialog.ShowNumberOptions();
-			if (dialog.ShowDialog() == DialogResult.OK)
+			using (FormatDialog dialog = new FormatDialog())
 			{
-				return dialog.Result;
+				dialog.ShowNumberOptions();
+				if (dialog.ShowDialog() == DialogResult.OK)
+				{
+					return dialog.Result;
+				}
 			}
 			return format;
 		}
@@ -660,9 +665,12 @@ namespace App.Formatting
 			else cn = g.Ύ();
 
 			string pattern = cn + dec_s;
+			// The characters of the currency text that a format reads as placeholders are escaped,
+			// so the symbol shows as it is written.
+			string symbol = Regex.Replace(currencySymbolTextBox.Text, @"[0#.,%‰Ee;\\'""]", @"\$0");
 			if (symbolAfterCheckBox.Checked)
-				return pattern + currencySymbolTextBox.Text;
-			return currencySymbolTextBox.Text + pattern;
+				return pattern + symbol;
+			return symbol + pattern;
 		}
 
 		private void ApplyNumberFormat()
@@ -726,6 +734,9 @@ namespace App.Formatting
 
 		private void OnDateTimeFormatChanged(object sender, System.EventArgs e)
 		{
+			// Clearing the list for another kind raises this with no item selected.
+			if (dateTimeListBox.SelectedIndex < 0)
+				return;
 			// Looks up by display label, so a label present in both tables resolves to the date
 			// table's pattern.
 			string selected = dateTimeListBox.Items[dateTimeListBox.SelectedIndex] as string;

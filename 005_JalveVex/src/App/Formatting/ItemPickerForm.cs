@@ -91,15 +91,18 @@ namespace App.Formatting
 		/// </summary>
 		static internal int PickIndex( string[] names )
 		{
-			ItemPickerForm Form = new ItemPickerForm();
-			Form.listBox1.Items.AddRange( names );
-			// Setting index 0 throws on an empty array.
-			Form.listBox1.SelectedIndex = 0;
-			if ( Form.ShowDialog(null) != DialogResult.OK )
+			using ( ItemPickerForm Form = new ItemPickerForm() )
 			{
-				return -1;
+				Form.listBox1.Items.AddRange( names );
+				// An empty list has no first entry to preselect.
+				if ( names.Length > 0 )
+					Form.listBox1.SelectedIndex = 0;
+				if ( Form.ShowDialog(null) != DialogResult.OK )
+				{
+					return -1;
+				}
+				return Form.listBox1.SelectedIndex;
 			}
-			return Form.listBox1.SelectedIndex;
 		}
 	}
 }

@@ -74,8 +74,8 @@ namespace  JalveVex.Windows.Forms
 			FlyGrid G = this.Control as FlyGrid;
 			if ( G != null )
 			{
-				ColumnTypePickerForm z = new ColumnTypePickerForm(G);
-				z.ShowDialog(G);
+				using ( ColumnTypePickerForm z = new ColumnTypePickerForm(G) )
+					z.ShowDialog(G);
 			}
 		}
 

@@ -29,8 +29,8 @@ namespace JalveVex.Windows.Forms.Design
 		/// <param name="value">отредактированная коллекция</param>
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			// Values that are not a NodeCollection, and any exception thrown during editing, leave
-			// the original value returned unchanged.
+			// Values that are not a NodeCollection, and any exception thrown during editing, which
+			// is shown to the user, leave the original value returned unchanged.
 			JalveVex.Collections.NodeCollection coll = value as JalveVex.Collections.NodeCollection;
 			if (coll != null)
 			{
@@ -48,8 +48,9 @@ namespace JalveVex.Windows.Forms.Design
                         return App.Formatting.r.EditValue(name, coll, GetNodeTypes());
                     return App.Formatting.r.EditValue(coll, GetNodeTypes());
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
+					System.Windows.Forms.MessageBox.Show(ex.Message);
 				}
 			}
 			return value;
