@@ -118,6 +118,9 @@ namespace installhelper
 				{
 					if (reg != null)
 						reg.Close();
+					if (devStudio != null)
+						devStudio.Close();
+					exists.Close();
 				}
 			}
 		}
@@ -258,7 +261,10 @@ namespace installhelper
 			//first, need to look HKCU own key
 			RegistryKey regKey = RegistryUtils.SafeOpenHKCUSubKey(@"Software\Microsoft\VisualStudio\8.0\UserToolBoxControls", true, false);
 			if(regKey != null)
+			{
 				regKey.DeleteValue(targetSubFolder, false);
+				regKey.Close();
+			}
 
 			if(uninstall)
 			{

@@ -496,6 +496,7 @@ namespace VsToolboxSetup
 			if(kKey != null)
 			{
 				// If it exists - create a new subkey
+				kKey.Close();
 				kKey = RegistryHelper.OpenLocalMachineKey(pstrRegPath, true, true);
 				RegistryKey rSubKey = null;
 				try
@@ -507,9 +508,11 @@ namespace VsToolboxSetup
 					string sModuleName = "TabName";
 					try
 					{
-						// From here on rSubKey refers to the Toolbox subkey, so the finally block
-						// closes that subkey.
+						// From here on rSubKey refers to the Toolbox subkey, so the entry key is
+						// closed here and the finally block closes the Toolbox subkey.
+						RegistryKey rEntry = rSubKey;
 						rSubKey = rSubKey.CreateSubKey(sFoldName);
+						rEntry.Close();
 						rSubKey.SetValue(sModuleName , pstrTabName);
 						// The date is written as a short date string in the current culture.
 						rSubKey.SetValue("Update", DateTime.Today.ToShortDateString());
@@ -528,6 +531,7 @@ namespace VsToolboxSetup
 				finally
 				{
 					if(rSubKey != null) rSubKey.Close();
+					if(kKey != null) kKey.Close();
 				}
 			}
 		}
@@ -570,6 +574,7 @@ namespace VsToolboxSetup
 			if(kKey != null)
 			{
 				// If it exists - create a new subkey
+				kKey.Close();
 				kKey = RegistryHelper.OpenLocalMachineKey(pstrRegPath, true, true);
 				RegistryKey rSubKey = null;
 				try
@@ -585,6 +590,7 @@ namespace VsToolboxSetup
 				finally
 				{
 					if(rSubKey != null) rSubKey.Close();
+					if(kKey != null) kKey.Close();
 				}
 			}
 		}
@@ -621,6 +627,7 @@ namespace VsToolboxSetup
 			if(kKey != null)
 			{
 				string sModules = kKey.GetValue(pstrMapName) as string;
+				kKey.Close();
 				if(sModules != null && sModules != string.Empty)
 				{
 					AssemblyName asn = AssemblyName.GetAssemblyName(pProductDir);
@@ -638,9 +645,10 @@ namespace VsToolboxSetup
 						n = sModules.IndexOf(s);
 						if(n != -1)
 						{
-							// When the entry has a comma before it, the comma is removed too, so
-							// that the remaining list stays comma separated. For example, removing
-							// "B" from "A","B" leaves "A"; removing "A" from "A","B" leaves ,"B".
+							// When the entry has a comma before it, the comma is removed too, and
+							// else the comma after it, so that the remaining list stays comma
+							// separated. For example, removing "B" from "A","B" leaves "A";
+							// removing "A" from "A","B" leaves "B".
 							if(n > 0 && sModules[n-1] == ',')
 							{
 								sModules = sModules.Remove(n-1 , s.Length+1);
@@ -648,6 +656,8 @@ namespace VsToolboxSetup
 							else
 							{
 								sModules = sModules.Remove(n , s.Length);
+								if(n < sModules.Length && sModules[n] == ',')
+									sModules = sModules.Remove(n , 1);
 							}
 							bChanged = true;
 						}
@@ -722,14 +732,18 @@ namespace VsToolboxSetup
 						}
 						// Get a registry key to the path specified by pstrRegPath on the local
 						// machine or current user.
+						kKey.Close();
 						kKey = (enHive == RegistryHelper.AccessOption.enHiveLocalMachine) ? RegistryHelper.OpenLocalMachineKey(pstrRegPath , true , true) : RegistryHelper.OpenCurrentUserKey(pstrRegPath , true , true);
 						kKey.SetValue(pstrMapName , sModules);
-						kKey.Close();
 					}
 				}
 				catch(Exception ex)
 				{
 					MessageBox.Show("Exception occured:" +ex.Message + "\r\nStack Trace:\r\n" +ex.StackTrace, "Adding to VS.Net Toolbox");
+				}
+				finally
+				{
+					if(kKey != null) kKey.Close();
 				}
 			}
 		}
