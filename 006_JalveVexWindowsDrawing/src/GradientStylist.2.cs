@@ -407,7 +407,7 @@ namespace JalveVex.Windows.Drawing
 					{
 						g.DrawLine( pen, r.Left, r.Top+3, r.Left, r.Bottom-6 );
 						pen.Color = SystemColors.ControlDark;
-						g.DrawLine( pen, r.Left-1, r.Top+3, r.Left-1, r.Bottom-6 );
+						g.DrawLine( pen, r.Left+1, r.Top+3, r.Left+1, r.Bottom-6 );
 					}
 					else
 					{
@@ -577,7 +577,7 @@ namespace JalveVex.Windows.Drawing
 					case RowHeaderState.Selected:
 						if (rightToLeft)
 						{
-							Brush brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, ctl.BackColor, ctl.LineColor, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
+							Brush brush = new System.Drawing.Drawing2D.LinearGradientBrush(r, ctl.LineColor, ctl.BackColor, System.Drawing.Drawing2D.LinearGradientMode.Vertical);
 							try
 							{
 								g.FillRectangle( brush, r );
