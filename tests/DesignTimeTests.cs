@@ -13,7 +13,9 @@ using JalveVex.Windows.Forms.Grids;
 using Xunit;
 
 // The design-time parts as Visual Studio uses them: FlyGrid designed on a DesignSurface, the node
-// converter, the format dialog (driven through its controls, never shown) and the memo column.
+// converter, the format dialog (driven through its controls, never shown) and the memo column. They share
+// the WinForms collection: GDI+'s font lookup must not run on two test threads at once.
+[Collection("WinForms")]
 public class DesignTimeTests : IDisposable
 {
 	readonly DesignSurface surface = new DesignSurface();
