@@ -29,8 +29,8 @@ namespace JalveVex.Windows.Forms.Design
 		/// <param name="value">отредактированная коллекция</param>
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
 		{
-			// Values that are not a NodeCollection, and any exception thrown during editing, which
-			// is shown to the user, leave the original value returned unchanged.
+			// Values that are not a NodeCollection leave the original value returned unchanged, and
+			// so does an exception thrown during editing, once it is shown to the user.
 			JalveVex.Collections.NodeCollection coll = value as JalveVex.Collections.NodeCollection;
 			if (coll != null)
 			{
