@@ -138,28 +138,27 @@ namespace VsToolboxSetup
 						}
 						else if(args[i].ToUpper() == "IB2")
 						{
-							RemoveBds20Mapping(s_General, sAssemblyPath, arTypeNames, RegistryHelper.AccessOption.enHiveLocalMachine);
-							RemoveBds20Mapping(s_General, sAssemblyPath, arTypeNames, RegistryHelper.AccessOption.enHiveCurrentUser);
+							AddBds20Mapping(s_General, sAssemblyPath, arTypeNames, RegistryHelper.AccessOption.enHiveLocalMachine);
+							AddBds20Mapping(s_General, sAssemblyPath, arTypeNames, RegistryHelper.AccessOption.enHiveCurrentUser);
 						}
 						else if(args[i].ToUpper() == "IB3")
 						{
-							RemoveBds30Mapping(s_General, sAssemblyPath, arTypeNames, RegistryHelper.AccessOption.enHiveLocalMachine);
-							RemoveBds30Mapping(s_General, sAssemblyPath, arTypeNames, RegistryHelper.AccessOption.enHiveCurrentUser);
+							AddBds30Mapping(s_General, sAssemblyPath, arTypeNames, RegistryHelper.AccessOption.enHiveLocalMachine);
+							AddBds30Mapping(s_General, sAssemblyPath, arTypeNames, RegistryHelper.AccessOption.enHiveCurrentUser);
 						}
 						else if(args[i].ToUpper() == "U")
 						{
 							RemoveAssemblyFolders("JalveVex.FlyGrid");
-							RemoveBds30MappingReordered(s_General, RegistryHelper.AccessOption.enHiveLocalMachine, sAssemblyPath, arTypeNames);
-							RemoveBds20MappingReordered(s_General, RegistryHelper.AccessOption.enHiveLocalMachine, sAssemblyPath, arTypeNames);
-							RemoveBds30MappingReordered(s_General, RegistryHelper.AccessOption.enHiveCurrentUser, sAssemblyPath, arTypeNames);
-							RemoveBds20MappingReordered(s_General, RegistryHelper.AccessOption.enHiveCurrentUser, sAssemblyPath, arTypeNames);
+							RemoveBds30Mapping(s_General, RegistryHelper.AccessOption.enHiveLocalMachine, sAssemblyPath, arTypeNames);
+							RemoveBds20Mapping(s_General, RegistryHelper.AccessOption.enHiveLocalMachine, sAssemblyPath, arTypeNames);
+							RemoveBds30Mapping(s_General, RegistryHelper.AccessOption.enHiveCurrentUser, sAssemblyPath, arTypeNames);
+							RemoveBds20Mapping(s_General, RegistryHelper.AccessOption.enHiveCurrentUser, sAssemblyPath, arTypeNames);
 							DeleteFrameworkAssemblyFolder("JalveVex.FlyGrid");
 							DeleteFramework20AssemblyFolders("JalveVex.FlyGrid");
 							DeleteRegistryEntry(Framework40SP1AssemblyFoldersExKey, s_Product);
 							DeleteRegistryEntry(Framework40AssemblyFoldersExKey, s_Product);
-							// Despite its name, AddToolboxItems removes the named items, ignoring
-							// errors.
-							AddToolboxItems(s_Vendor, new string[] { "FlyGrid", "TreeCollection" });
+							// Removes the named items from the toolbox, ignoring errors.
+							RemoveToolboxItems(s_Vendor, new string[] { "FlyGrid", "TreeCollection" });
 						}
 					}
 				}
@@ -290,17 +289,17 @@ namespace VsToolboxSetup
 							int i = 0;
 							// Set to true when a tab with the name already exists; a new tab is
 							// added only when it is still false.
-							bool bNotFound = false;
+							bool bFound = false;
 							for(i = 1; i <= tbtxTabs.Count; i++) 
 							{
 								tbxt = tbtxTabs.Item(i);
 								if(tbxt.Name.Equals(sTabName)) 
 								{
-									bNotFound = true;
+									bFound = true;
 									break;
 								}
 							}
-							if(!bNotFound)
+							if(!bFound)
 							{
 								tbxt = tbtxTabs.Add(sTabName);
 							}
@@ -342,7 +341,7 @@ namespace VsToolboxSetup
 			}
 		}
 		
-		internal static void AddToolboxItems(string pstrTabName, string[] pArrayCtrls)
+		internal static void RemoveToolboxItems(string pstrTabName, string[] pArrayCtrls)
 		{
 			// Only Visual Studio 7.1 and 8.0 are handled, and errors are never shown.
 			RemoveToolboxItems(pstrTabName , pArrayCtrls , "7.1" , true);
@@ -597,24 +596,22 @@ namespace VsToolboxSetup
 
 		// + 'IB2'
 		// + 'IB3'
-		internal static void RemoveBds30Mapping(string pstrMapName, string pProductDir, string[] pArComps, RegistryHelper.AccessOption enHive)
+		internal static void AddBds30Mapping(string pstrMapName, string pProductDir, string[] pArComps, RegistryHelper.AccessOption enHive)
 		{
-			// Despite the names, RemoveBds20Mapping and RemoveBds30Mapping add the missing
-			// components to the mapping, while the Reordered methods remove them.
 			AddMappingModules(BorlandBds30MappingKey , pstrMapName , pProductDir , pArComps , enHive);
 		}
 
-		internal static void RemoveBds20Mapping(string pstrMapName, string pProductDir, string[] pArComps, RegistryHelper.AccessOption enHive)
+		internal static void AddBds20Mapping(string pstrMapName, string pProductDir, string[] pArComps, RegistryHelper.AccessOption enHive)
 		{
 			AddMappingModules(BorlandBds20MappingKey , pstrMapName , pProductDir , pArComps , enHive);
 		}
 
-		internal static void RemoveBds20MappingReordered(string pstrMapName, RegistryHelper.AccessOption enHive, string pProductDir, string[] pArComps)
+		internal static void RemoveBds20Mapping(string pstrMapName, RegistryHelper.AccessOption enHive, string pProductDir, string[] pArComps)
 		{
 			RemoveMappingModules(BorlandBds20MappingKey , pstrMapName , enHive , pProductDir , pArComps);
 		}
 
-		internal static void RemoveBds30MappingReordered(string pstrMapName, RegistryHelper.AccessOption enHive, string pProductDir, string[] pArComps)
+		internal static void RemoveBds30Mapping(string pstrMapName, RegistryHelper.AccessOption enHive, string pProductDir, string[] pArComps)
 		{
 			RemoveMappingModules(BorlandBds30MappingKey , pstrMapName , enHive , pProductDir , pArComps);
 		}
