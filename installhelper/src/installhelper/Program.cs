@@ -177,7 +177,7 @@ namespace installhelper
 				EnvDTE.DTE dte = InitDTE(vsPrefix);
 				if (dte != null)
 				{
-					EnvDTE.Window wnd = dte.Windows.Item("{B1E99781-AB81-11D0-B683-00AA00A3EE26}");
+					EnvDTE.Window wnd = dte.Windows.Item(EnvDTE.Constants.vsWindowKindToolbox);
 					// Get the tab node and remove components from it
 					EnvDTE.ToolBoxTabs tbTabs = ((EnvDTE.ToolBox)wnd.Object).ToolBoxTabs;
 					EnvDTE.ToolBoxTab tbTab = null;
