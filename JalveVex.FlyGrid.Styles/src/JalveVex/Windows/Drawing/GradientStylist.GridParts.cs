@@ -9,10 +9,6 @@ namespace JalveVex.Windows.Drawing
 {
 	public partial class GradientStylist : Stylist
 	{
-		static GradientStylist()
-		{
-		}
-
 		public override bool SupportsDrawing(Control ctl, bool rightToLeft, Parts element, int element_state)
 		{
 			// Probe mode: no Graphics is needed because every handler checks test before drawing.
@@ -39,7 +35,7 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (brush != null) ((IDisposable)brush).Dispose();
+					if (brush != null) brush.Dispose();
 				}
 			}
 			return true;
@@ -60,7 +56,7 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (brush != null) ((IDisposable)brush).Dispose();
+					if (brush != null) brush.Dispose();
 				}
 				ControlPaint.DrawBorder3D(g, r, Border3DStyle.Flat);
 			}
@@ -84,7 +80,7 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (brush != null) ((IDisposable)brush).Dispose();
+					if (brush != null) brush.Dispose();
 				}
 			}
 			return true;
@@ -134,7 +130,7 @@ namespace JalveVex.Windows.Drawing
 									}
 									finally
 									{
-										if (brush2 != null) ((IDisposable)brush2).Dispose();
+										if (brush2 != null) brush2.Dispose();
 									}
 								}
 							}
@@ -155,7 +151,7 @@ namespace JalveVex.Windows.Drawing
 									}
 									finally
 									{
-										if (brush2 != null) ((IDisposable)brush2).Dispose();
+										if (brush2 != null) brush2.Dispose();
 									}
 								}
 							}
@@ -169,7 +165,7 @@ namespace JalveVex.Windows.Drawing
 					}
 					finally
 					{
-						if (pen != null) ((IDisposable)pen).Dispose();
+						if (pen != null) pen.Dispose();
 					}
 				}
 				else
@@ -216,7 +212,7 @@ namespace JalveVex.Windows.Drawing
 								}
 								finally
 								{
-									if (path != null) ((IDisposable)path).Dispose();
+									if (path != null) path.Dispose();
 								}
 							}
 
@@ -229,7 +225,7 @@ namespace JalveVex.Windows.Drawing
 						}
 						finally
 						{
-							if (pen != null) ((IDisposable)pen).Dispose();
+							if (pen != null) pen.Dispose();
 						}
 					}
 					finally
@@ -261,7 +257,7 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (brush != null) ((IDisposable)brush).Dispose();
+					if (brush != null) brush.Dispose();
 				}
 			}
 			return true;
@@ -290,7 +286,7 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (brush != null) ((IDisposable)brush).Dispose();
+					if (brush != null) brush.Dispose();
 				}
 
 				if ((element_state & ColumnFilterMarkState.Pressed) != 0)
@@ -302,7 +298,7 @@ namespace JalveVex.Windows.Drawing
 					}
 					finally
 					{
-						if (pen != null) ((IDisposable)pen).Dispose();
+						if (pen != null) pen.Dispose();
 					}
 				}
 
@@ -317,7 +313,7 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (brush2 != null) ((IDisposable)brush2).Dispose();
+					if (brush2 != null) brush2.Dispose();
 				}
 			}
 			return true;
@@ -350,7 +346,7 @@ namespace JalveVex.Windows.Drawing
 							}
 							finally
 							{
-								if (brush != null) ((IDisposable)brush).Dispose();
+								if (brush != null) brush.Dispose();
 							}
 						}
 						break;
@@ -364,7 +360,7 @@ namespace JalveVex.Windows.Drawing
 							}
 							finally
 							{
-								if (brush != null) ((IDisposable)brush).Dispose();
+								if (brush != null) brush.Dispose();
 							}
 							// Bottom 6-pixel strip on a pressed header, fading from the line
 							// colour to HotTrack.
@@ -376,7 +372,7 @@ namespace JalveVex.Windows.Drawing
 							}
 							finally
 							{
-								if (brush != null) ((IDisposable)brush).Dispose();
+								if (brush != null) brush.Dispose();
 							}
 						}
 						break;
@@ -390,7 +386,7 @@ namespace JalveVex.Windows.Drawing
 							}
 							finally
 							{
-								if (brush != null) ((IDisposable)brush).Dispose();
+								if (brush != null) brush.Dispose();
 							}
 						}
 						break;
@@ -418,7 +414,7 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (pen != null) ((IDisposable)pen).Dispose();
+					if (pen != null) pen.Dispose();
 				}
 			}
 			return true;
@@ -443,7 +439,7 @@ namespace JalveVex.Windows.Drawing
 						}
 						finally
 						{
-							if (brush != null) ((IDisposable)brush).Dispose();
+							if (brush != null) brush.Dispose();
 						}
 					}
 					else
@@ -455,7 +451,7 @@ namespace JalveVex.Windows.Drawing
 						}
 						finally
 						{
-							if (brush != null) ((IDisposable)brush).Dispose();
+							if (brush != null) brush.Dispose();
 						}
 					}
 				}
@@ -471,7 +467,7 @@ namespace JalveVex.Windows.Drawing
 						}
 						finally
 						{
-							if (brush != null) ((IDisposable)brush).Dispose();
+							if (brush != null) brush.Dispose();
 						}
 					}
 				}
@@ -506,7 +502,7 @@ namespace JalveVex.Windows.Drawing
 							}
 							finally
 							{
-								if (brush != null) ((IDisposable)brush).Dispose();
+								if (brush != null) brush.Dispose();
 							}
 						}
 						else
@@ -518,7 +514,7 @@ namespace JalveVex.Windows.Drawing
 							}
 							finally
 							{
-								if (brush != null) ((IDisposable)brush).Dispose();
+								if (brush != null) brush.Dispose();
 							}
 						}
 						break;
@@ -533,7 +529,7 @@ namespace JalveVex.Windows.Drawing
 							}
 							finally
 							{
-								if (brush != null) ((IDisposable)brush).Dispose();
+								if (brush != null) brush.Dispose();
 							}
 
 							brush = new SolidBrush(SystemColors.HotTrack);
@@ -546,7 +542,7 @@ namespace JalveVex.Windows.Drawing
 							}
 							finally
 							{
-								if (brush != null) ((IDisposable)brush).Dispose();
+								if (brush != null) brush.Dispose();
 							}
 						}
 						else
@@ -558,7 +554,7 @@ namespace JalveVex.Windows.Drawing
 							}
 							finally
 							{
-								if (brush != null) ((IDisposable)brush).Dispose();
+								if (brush != null) brush.Dispose();
 							}
 
 							brush = new SolidBrush(SystemColors.HotTrack);
@@ -569,7 +565,7 @@ namespace JalveVex.Windows.Drawing
 							}
 							finally
 							{
-								if (brush != null) ((IDisposable)brush).Dispose();
+								if (brush != null) brush.Dispose();
 							}
 						}
 						break;
@@ -584,7 +580,7 @@ namespace JalveVex.Windows.Drawing
 							}
 							finally
 							{
-								if (brush != null) ((IDisposable)brush).Dispose();
+								if (brush != null) brush.Dispose();
 							}
 						}
 						else
@@ -596,7 +592,7 @@ namespace JalveVex.Windows.Drawing
 							}
 							finally
 							{
-								if (brush != null) ((IDisposable)brush).Dispose();
+								if (brush != null) brush.Dispose();
 							}
 						}
 						break;
@@ -622,7 +618,7 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (pen != null) ((IDisposable)pen).Dispose();
+					if (pen != null) pen.Dispose();
 				}
 			}
 			return true;
@@ -663,12 +659,12 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (pen != null) ((IDisposable)pen).Dispose();
+					if (pen != null) pen.Dispose();
 				}
 			}
 			finally
 			{
-				if (path != null) ((IDisposable)path).Dispose();
+				if (path != null) path.Dispose();
 			}
 		}
 
@@ -696,12 +692,12 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (pen != null) ((IDisposable)pen).Dispose();
+					if (pen != null) pen.Dispose();
 				}
 			}
 			finally
 			{
-				if (path != null) ((IDisposable)path).Dispose();
+				if (path != null) path.Dispose();
 			}
 		}
 
@@ -732,12 +728,12 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (pen != null) ((IDisposable)pen).Dispose();
+					if (pen != null) pen.Dispose();
 				}
 			}
 			finally
 			{
-				if (path != null) ((IDisposable)path).Dispose();
+				if (path != null) path.Dispose();
 			}
 		}
 
@@ -765,12 +761,12 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (pen != null) ((IDisposable)pen).Dispose();
+					if (pen != null) pen.Dispose();
 				}
 			}
 			finally
 			{
-				if (path != null) ((IDisposable)path).Dispose();
+				if (path != null) path.Dispose();
 			}
 		}
 
@@ -796,7 +792,7 @@ namespace JalveVex.Windows.Drawing
 			}
 			finally
 			{
-				if (path != null) ((IDisposable)path).Dispose();
+				if (path != null) path.Dispose();
 			}
 		}
 
@@ -843,12 +839,12 @@ namespace JalveVex.Windows.Drawing
 					}
 					finally
 					{
-						if (pen != null) ((IDisposable)pen).Dispose();
+						if (pen != null) pen.Dispose();
 					}
 				}
 				finally
 				{
-					if (brush != null) ((IDisposable)brush).Dispose();
+					if (brush != null) brush.Dispose();
 				}
 			}
 			return true;
@@ -942,7 +938,7 @@ namespace JalveVex.Windows.Drawing
 					}
 					finally
 					{
-						if (brush != null) ((IDisposable)brush).Dispose();
+						if (brush != null) brush.Dispose();
 					}
 
 					Pen pen = new Pen(SystemColors.HotTrack);
@@ -952,12 +948,12 @@ namespace JalveVex.Windows.Drawing
 					}
 					finally
 					{
-						if (pen != null) ((IDisposable)pen).Dispose();
+						if (pen != null) pen.Dispose();
 					}
 				}
 				finally
 				{
-					if (path != null) ((IDisposable)path).Dispose();
+					if (path != null) path.Dispose();
 				}
 
 				Pen pn = new Pen(Color.Black);
@@ -974,7 +970,7 @@ namespace JalveVex.Windows.Drawing
 				}
 				finally
 				{
-					if (pn != null) ((IDisposable)pn).Dispose();
+					if (pn != null) pn.Dispose();
 				}
 			}
 			return true;
