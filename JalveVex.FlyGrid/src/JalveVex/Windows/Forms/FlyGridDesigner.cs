@@ -256,7 +256,7 @@ namespace  JalveVex.Windows.Forms
 			FlyGrid G = columns.GetOwner( );
 			if ( G != null )
 			{
-				((SplitViews)G).BeginInit();
+				G.BeginInit();
 			}
 			try
 			{
@@ -269,12 +269,12 @@ namespace  JalveVex.Windows.Forms
 			{
 				if ( G != null )
 				{
-					((SplitViews)G).EndInit();
+					G.EndInit();
 				}
 			}
 			if ( G != null )
 			{
-				((SplitViews)G).BeginInit();
+				G.BeginInit();
 			}
 			try
 			{
@@ -291,7 +291,7 @@ namespace  JalveVex.Windows.Forms
 			{
 				if ( G != null )
 				{
-					((SplitViews)G).EndInit();
+					G.EndInit();
 				}
 			}
 		}
@@ -307,7 +307,7 @@ namespace  JalveVex.Windows.Forms
 			FlyGrid G = Columns.GetOwner();
 			if ( G != null )
 			{
-				((SplitViews)G).BeginInit();
+				G.BeginInit();
 			}
 			try
 			{
@@ -418,7 +418,7 @@ namespace  JalveVex.Windows.Forms
 			{
 				if ( G != null )
 				{
-					((SplitViews)G).EndInit();
+					G.EndInit();
 				}
 			}
 			// Runs after EndInit so the fit sees the final column set.
