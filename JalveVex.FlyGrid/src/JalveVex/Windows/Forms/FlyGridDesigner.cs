@@ -74,8 +74,8 @@ namespace  JalveVex.Windows.Forms
 			FlyGrid G = this.Control as FlyGrid;
 			if ( G != null )
 			{
-				using ( ColumnTypePickerForm z = new ColumnTypePickerForm(G) )
-					z.ShowDialog(G);
+				using ( ColumnTypePickerForm picker = new ColumnTypePickerForm(G) )
+					picker.ShowDialog(G);
 			}
 		}
 
