@@ -775,8 +775,8 @@ namespace App.Formatting
 		/// Mantissa 12344321 with scale 4 gives 1234.4321. The next line is the same value,
 		/// negative.
 		/// </summary>
-		private decimal positiveSample = new decimal(12344321, 0, 0, false, (byte)4);
-		private decimal negativeSample = new decimal(12344321, 0, 0, true, (byte)4);
+		private decimal positiveSample = new decimal(12344321, 0, 0, false, 4);
+		private decimal negativeSample = new decimal(12344321, 0, 0, true, 4);
 		private DateTime dateSample = new DateTime(2004,10,15,12,10,30,0);
 		private bool isDateTime;
 		private bool updating;
