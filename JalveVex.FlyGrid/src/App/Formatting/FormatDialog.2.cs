@@ -608,12 +608,12 @@ namespace App.Formatting
 				}
 			}
 
-			string s = this.BuildNumberPattern();
+			string pattern = this.BuildNumberPattern();
 
 			for (int i = 0; i < 5; i++)
 			{
-				string ss = s + GetNegativePattern(s, i);
-				negativeFormatListBox.Items[i] = negativeSample.ToString(ss);
+				string format = pattern + GetNegativePattern(pattern, i);
+				negativeFormatListBox.Items[i] = negativeSample.ToString(format);
 			}
 		}
 
@@ -659,11 +659,11 @@ namespace App.Formatting
 
 		private void ApplyNumberFormat()
 		{
-			string s = this.BuildNumberPattern();
+			string pattern = this.BuildNumberPattern();
 
-			string ss = this.GetNegativePattern(s, negativeFormatListBox.SelectedIndex);
+			string negativePattern = this.GetNegativePattern(pattern, negativeFormatListBox.SelectedIndex);
 
-			this.Result = s + ss;
+			this.Result = pattern + negativePattern;
 		}
 
 		private void OnNumberOptionChanged(object sender, System.EventArgs e)
