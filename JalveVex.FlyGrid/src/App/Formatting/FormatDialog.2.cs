@@ -529,7 +529,7 @@ namespace App.Formatting
 				dateTimePanel.Visible = true;
 				break;
 			}
-			// Every branch fills at least the two time entries, so index 0 exists. Setting it
+			// Every branch fills at least two entries, so index 0 exists. Setting it
 			// fires OnDateTimeFormatChanged.
 			dateTimeListBox.SelectedIndex = 0;
 		}
