@@ -333,7 +333,7 @@ namespace JalveVex.Windows.Forms
 		{
 			base.OnMouseWheel(e);
 			FlyGridViewPort port = panes.Find(p => p.bounds.Contains(e.Location)) ?? ActiveRootPort;
-			ScrollTo(port, port.scrollX, port.scrollY - e.Delta / 120 * 3 * rows.DefaultRowHeight);
+			ScrollTo(port, port.scrollX, port.scrollY - e.Delta / SystemInformation.MouseWheelScrollDelta * 3 * rows.DefaultRowHeight);
 		}
 
 		private SplitView SplitterAt(Point pt)

@@ -621,7 +621,7 @@ namespace JalveVex.Windows.Forms
 
 		private void PaintBackground(Graphics g, Rectangle clip)
 		{
-			if (!Styled(Parts.Control, g, ClientRectangle, 0))
+			if (!Styled(Parts.Control, g, ClientRectangle, (int)ControlState.Normal))
 				using (Brush b = new SolidBrush(BackColor))
 					g.FillRectangle(b, clip);
 			Image image = BackgroundImage;
@@ -895,7 +895,7 @@ namespace JalveVex.Windows.Forms
 			Rectangle r = new Rectangle(slot.X + (slot.Width - 13) / 2, slot.Y + (slot.Height - 13) / 2, 13, 13);
 			if (Styled(Parts.CheckBox, g, r, (int)(isChecked ? CheckBoxState.Checked : CheckBoxState.Normal)))
 				return;
-			ControlPaint.DrawCheckBox(g, r, (isChecked ? ButtonState.Checked : ButtonState.Normal) | ButtonState.Flat | (readOnly ? ButtonState.Inactive : 0));
+			ControlPaint.DrawCheckBox(g, r, (isChecked ? ButtonState.Checked : ButtonState.Normal) | ButtonState.Flat | (readOnly ? ButtonState.Inactive : ButtonState.Normal));
 		}
 		#endregion
 
