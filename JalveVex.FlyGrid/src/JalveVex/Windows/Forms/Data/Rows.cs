@@ -513,7 +513,7 @@ namespace JalveVex.Windows.Forms.Data
 			foreach (NodeBase group in groups)
 			{
 				string caption = (string)group.Value;
-				group.Items.Reorder(GroupLevel(members[((IGroupCaption)group).KeyText], keys, k + 1, options, caption));
+				group.Items.Reorder(GroupLevel(members[((IGroupKey)group).KeyText], keys, k + 1, options, caption));
 			}
 			return groups;
 		}
@@ -589,13 +589,13 @@ namespace JalveVex.Windows.Forms.Data
 		}
 	}
 
-	internal interface IGroupCaption
+	internal interface IGroupKey
 	{
 		string KeyText { get; }
 	}
 
 	/// <summary>A group row made by Rows.Group; its caption shows in the first column.</summary>
-	internal class GroupNode : Node, IGroupCaption
+	internal class GroupNode : Node, IGroupKey
 	{
 		private readonly string keyText;
 
