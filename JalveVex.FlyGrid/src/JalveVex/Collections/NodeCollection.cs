@@ -72,7 +72,7 @@ namespace JalveVex.Collections
 			return created != null && created.TryGetValue(index, out node) ? node : null;
 		}
 
-		/// <summary>The virtual nodes made so far.</summary>
+		/// <summary>The nodes that exist: all of them, or in virtual mode those made so far.</summary>
 		internal IEnumerable<NodeBase> Created
 		{
 			get { return isVirtual ? (created != null ? (IEnumerable<NodeBase>)created.Values : new NodeBase[0]) : list; }

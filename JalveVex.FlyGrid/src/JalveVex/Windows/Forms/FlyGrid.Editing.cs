@@ -42,7 +42,7 @@ namespace JalveVex.Windows.Forms
 			});
 		}
 
-		/// <summary>An editor that suits the column: a list for enums and colours, a text box otherwise.</summary>
+		/// <summary>An editor that suits the value: a list for enums, colours and booleans, a text box otherwise.</summary>
 		private Control CreateEditor(Column col, object value, string typed)
 		{
 			Type type = value != null ? value.GetType() : null;

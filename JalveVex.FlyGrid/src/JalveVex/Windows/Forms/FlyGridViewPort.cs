@@ -106,7 +106,7 @@ namespace JalveVex.Windows.Forms
 					int room = width - HeadWidth - (holder == null ? 0 : NestedMargin);
 					if ((columns.Options & ColumnsOptions.AutosizeAllColumns) != 0 && total > 0 && room > cols.Length * 8)
 					{
-						// Diffusion: the level's columns share the width in proportion to their own.
+						// AutosizeAllColumns: the level's columns share the width in proportion to their own.
 						int used = 0;
 						for (int i = 0; i < cols.Length; i++)
 						{

@@ -108,7 +108,7 @@ namespace JalveVex.Windows.Forms.Grids
 		public int RightCol { get { return rightCol; } }
 		/// <summary>The port's origin, for FlyGridViewPort.GetRectangle.</summary>
 		public Point Location { get { return location; } }
-		/// <summary>The port's cell area, for FlyGridViewPort.GetRectangle.</summary>
+		/// <summary>The port's bounds in client coordinates, for FlyGridViewPort.GetRectangle.</summary>
 		public Rectangle ClientRect { get { return clientRect; } }
 		public bool RightToLeft { get { return rightToLeft; } }
 	}
