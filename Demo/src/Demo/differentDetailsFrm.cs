@@ -194,17 +194,15 @@ namespace Demo
 			}
 		}
 
-		private void AddCustomersToOrdersRelation(DataSet ds)
+		private void AddCustomersToShipmentRelation(DataSet ds)
 		{
-			// The variable name and method name say orders, but this builds the Customers to
-			// ShipmentDetails relation, so the relation name is what counts.
-			DataRelation ordersRelation = new DataRelation(
+			DataRelation shipmentRelation = new DataRelation(
 				"CustomersShipment",
 				ds.Tables["Customers"].Columns["CustomerID"],
 				ds.Tables["ShipmentDetails"].Columns["CustomerID"]);
-			ds.Relations.Add(ordersRelation);
+			ds.Relations.Add(shipmentRelation);
 		}
-		private void AddCustomersToShipmentRelation(DataSet ds)
+		private void AddCustomersToOrdersRelation(DataSet ds)
 		{
 			// This builds the Customers to Orders relation under the name CustomersOrders.
 			DataRelation ordersRelation = new DataRelation(
@@ -223,8 +221,8 @@ namespace Demo
 			AddCustomersTable(ds);
 			AddOrdersTable(ds);
 			AddShipmentTable(ds);
-			AddCustomersToOrdersRelation(ds);
 			AddCustomersToShipmentRelation(ds);
+			AddCustomersToOrdersRelation(ds);
 			return ds;
 		}
 
