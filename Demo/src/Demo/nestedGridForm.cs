@@ -250,7 +250,7 @@ namespace Demo
 				Column col =  i == 0  && !noNesting ? new HierachyColumn(s) : new Column(s);
 				if(col is HierachyColumn)
 					col.CellBackColor = Color.Lavender;
-				col.FitMode = (ColumnFitMode)3; //set MinimumWidth to current width and restrict column resizing to greater than MinimumWidth
+				col.FitMode = ColumnFitMode.Smart; //set MinimumWidth to current width and restrict column resizing to greater than MinimumWidth
 				columns.Items.Add(col);
 			}
 		}
@@ -264,7 +264,7 @@ namespace Demo
 			{
 				//some style settings for grid
 				nestedGrid.BackColor = System.Drawing.SystemColors.Window;
-				nestedGrid.Style = (GridStyle)4;
+				nestedGrid.Style = GridStyle.DataGridView;
 				nestedGrid.Options |= GridOptions.MultiColumnSortable;
 				nestedGrid.Rows.Options |= RowsOptions.AllowResizing | RowsOptions.PaintLeave | RowsOptions.LeaveGridFocusedCell ;
 				nestedGrid.Rows.RowSizing = RowSizing.ResizeAll;
@@ -396,9 +396,9 @@ namespace Demo
 			{
 				foreach(Column c in cols.Items)
 					c.FitMode = fitMode;
-				// Fit mode 4 also switches on AutosizeAllColumns for this level. Any other mode
+				// Diffusion also switches on AutosizeAllColumns for this level. Any other mode
 				// clears that option again.
-				if(fitMode == (ColumnFitMode)4)
+				if(fitMode == ColumnFitMode.Diffusion)
 					cols.Options |= ColumnsOptions.AutosizeAllColumns;
 				else
 					cols.Options &= ~ColumnsOptions.AutosizeAllColumns;
@@ -413,9 +413,9 @@ namespace Demo
 
 		private void fittoWidthChkBox_CheckedChanged(object sender, System.EventArgs e)
 		{
-			// A checked box applies fit mode 4 to every column level, and an unchecked box applies
-			// mode 0.
-			SetFitModeToColumns(nestedGrid.Columns, fittoWidthChkBox.Checked ?(ColumnFitMode)4 : 0);
+			// A checked box applies Diffusion to every column level, and an unchecked box applies
+			// Fixed.
+			SetFitModeToColumns(nestedGrid.Columns, fittoWidthChkBox.Checked ? ColumnFitMode.Diffusion : ColumnFitMode.Fixed);
 		}
 
 		private void nestedGrid_NodeFocusChange(object sender, NodeBase node)

@@ -321,7 +321,7 @@ namespace Demo
 				if(dlg.Keys[0]!=-1 ) list.Add(sortGroupGrid.Columns.VisibleColumns[dlg.Keys[0]]);
 				if(dlg.Keys[1]!=-1 ) list.Add(sortGroupGrid.Columns.VisibleColumns[dlg.Keys[1]]);
 				if(dlg.Keys[2]!=-1 ) list.Add(sortGroupGrid.Columns.VisibleColumns[dlg.Keys[2]]);
-				JalveVex.Windows.Forms.Data.GroupOptions options=0;
+				JalveVex.Windows.Forms.Data.GroupOptions options=JalveVex.Windows.Forms.Data.GroupOptions.None;
 				if(dlg.UseSeparators) options|=JalveVex.Windows.Forms.Data.GroupOptions.AddSeparatorRows;
 				if(dlg.UseColNames) options|=JalveVex.Windows.Forms.Data.GroupOptions.CombineColNames;
 				sortGroupGrid.Rows.Group((Column[])list.ToArray(typeof(Column)), options);

@@ -154,7 +154,7 @@ namespace Demo
 					HierachyColumn colNS = col as HierachyColumn;
 					colNS.ShowCheckBoxes = true;
 				}
-				col.FitMode = (ColumnFitMode)3;
+				col.FitMode = ColumnFitMode.Smart;
 				columns.Items.Add(col);
 			}
 		}		
