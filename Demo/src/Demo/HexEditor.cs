@@ -179,8 +179,7 @@ namespace Demo
 				switch(index)
 				{
 					case 0:
-						string retValOffset=String.Format("{0:X8}:",offset);
-						return retValOffset;
+						return String.Format("{0:X8}:",offset);
 					case 1: case 2: case 3: case 4: case 5: case 6: case 7: case 8:
 						// Grid columns 1-8 hold bytes 0-7 of the row; the last row of a file may
 						// be short, so cells past the end of the cache stay empty.

@@ -217,15 +217,14 @@ namespace Demo
 				IntPtr hSuccess = SHGetFileInfo(fileName,attributes,ref shfi,SHFI_SIZE,(uint)shfiFlags|(uint)iconState  );
 				if(!hSuccess.Equals(IntPtr.Zero))
 				{
-					int index = (int)shfi.iIcon;
+					int index = shfi.iIcon;
 					// Cached by system icon index, so files sharing a shell icon share one
 					// ImageList entry. The handle from SHGFI_ICON is ours to free in both
 					// branches.
 					if(imagesTbl.Contains(index))
 					{
 						DestroyIcon(shfi.hIcon);
-						int ret = (int)imagesTbl[index];
-						return ret;
+						return (int)imagesTbl[index];
 					}
 					else
 					{

@@ -419,8 +419,7 @@ namespace Demo
 			/// </summary>
 			public void OnBeginPaint(CellDrawInfo info)
 			{
-				int alternataRowStyle = info.row;
-                if (alternataRowStyle % 2 == 0)
+                if (info.row % 2 == 0)
                 {
                     if (info.cellSelected)
                     {
