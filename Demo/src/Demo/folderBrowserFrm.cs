@@ -288,7 +288,7 @@ namespace Demo
 			// Must run after foldersGrid.Images is set, because it reads that list's ImageSize.
 			// Its drive icons are also the first ones added, so fileListGrid's row height below
 			// depends on this call running first.
-			BuilderFoldersTree(foldersGrid);
+			BuildFoldersTree(foldersGrid);
 
 			fileListGrid.Images = ShellHelper.FileImages;
 			fileListGrid.Rows.DefaultRowHeight = fileListGrid.Images.ImageSize.Height+4;
@@ -473,7 +473,7 @@ namespace Demo
 			}
 		}
 
-		private void BuilderFoldersTree(JalveVex.Windows.Forms.FlyGrid grid)
+		private void BuildFoldersTree(JalveVex.Windows.Forms.FlyGrid grid)
 		{
 			string[] aDrives=System.IO.Directory.GetLogicalDrives();
 			foreach (string s in aDrives)
