@@ -220,7 +220,7 @@ public class DemoTests
 			FlyGrid g = UI.Get<FlyGrid>(f, "hexEdit");
 			Type fetcher = typeof(HexEditor).GetNestedType("StreamFetcher", BindingFlags.NonPublic);
 			var ff = (IDisposable)Activator.CreateInstance(fetcher, BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { path, g }, null);
-			typeof(HexEditor).GetField("ff", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f, ff);
+			typeof(HexEditor).GetField("fetcher", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(f, ff);
 			try { test(f, g, UI.Port(g)); }
 			finally { ff.Dispose(); File.Delete(path); }
 		}

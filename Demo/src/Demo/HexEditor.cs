@@ -410,7 +410,7 @@ namespace Demo
 			}
 		}
 
-		private StreamFetcher ff=null;
+		private StreamFetcher fetcher=null;
 
 		public HexEditor()
 		{
@@ -547,14 +547,14 @@ namespace Demo
 			{
 				// The previous fetcher is disposed first so its grid handlers and file handle are
 				// released before a new fetcher attaches to the same grid.
-				if ( ff!=null ) ff.Dispose();
-				ff=new HexEditor.StreamFetcher(ofd.FileName, hexEdit);
+				if ( fetcher!=null ) fetcher.Dispose();
+				fetcher=new HexEditor.StreamFetcher(ofd.FileName, hexEdit);
 			}		
 		}
 
 		private void HexEditor_Closed(object sender, EventArgs e)
 		{
-			if ( ff!=null ) ff.Dispose();
+			if ( fetcher!=null ) fetcher.Dispose();
 		}
 
 		private void hexEdit_SelectionChanged(object sender, EventArgs e)
