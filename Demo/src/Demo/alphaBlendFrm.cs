@@ -252,17 +252,17 @@ namespace Demo
 			string[] filters=new string[]{"bmp","gif","jpg","jpeg","png","ico","emf","wmf"};
 
 			string allFilters=string.Empty;
-			bool first=false;
+			bool addSeparator=false;
 			foreach(string filter in filters)
 			{
 				// The separator goes before every entry except the first, giving
 				// "*.bmp;*.gif;...".
-				if(first)
+				if(addSeparator)
 				{
 					allFilters+=";";
 				}
 				allFilters+="*."+filter;
-				first=true;
+				addSeparator=true;
 			}
 
 			allFilters="All graphics formats ("+allFilters+")|"+allFilters+"|All files(*.*)|*.*";
