@@ -422,24 +422,24 @@ namespace Demo
 			if(grid!=null)
 			{
 				NodeBase target = GetTargetNode(grid,x,y);
-				NodeBase objtarget ;
+				NodeBase draggedNode ;
 				if( data.GetDataPresent(typeof(NodeBase)))
 				{
-					objtarget = data.GetData(typeof(NodeBase)) as NodeBase ;
+					draggedNode = data.GetData(typeof(NodeBase)) as NodeBase ;
 					// A node is accepted on the top level when no node is hit, but not onto itself
 					// or one of its own descendants, which would cut the moved branch off from the
 					// tree.
-					if(target == null || !target.HasAsParent(objtarget) && objtarget!=target)
+					if(target == null || !target.HasAsParent(draggedNode) && draggedNode!=target)
 					{
 						return true;
 					}
 				}
 				else if(data.GetDataPresent(typeof(NodeBase[])))
 				{
-					NodeBase[] objtargets = data.GetData(typeof(NodeBase[])) as NodeBase[];
+					NodeBase[] draggedNodes = data.GetData(typeof(NodeBase[])) as NodeBase[];
 					// One offending node is enough to reject the whole selection.
-					foreach(NodeBase objtarg in objtargets)
-							if(target !=null && (target.HasAsParent(objtarg) || target == objtarg) )
+					foreach(NodeBase dragged in draggedNodes)
+							if(target !=null && (target.HasAsParent(dragged) || target == dragged) )
 							{
 								return false;
 							}
