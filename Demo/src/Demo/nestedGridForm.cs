@@ -490,10 +490,10 @@ namespace Demo
 			if(node.HasChildren)
 			{
 				if(node.Items != null)
-					foreach(NodeBase n0 in node.Items)
+					foreach(NodeBase child in node.Items)
 					{
 						n++;
-						n += EnumerateNodes(n0);
+						n += EnumerateNodes(child);
 					}
 			}
 			return n;

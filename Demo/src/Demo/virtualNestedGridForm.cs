@@ -258,9 +258,9 @@ namespace Demo
 			// that selects the child table.
 			NodeBase holder = (nestedRoot != null) ? nestedRoot.Holder as NodeBase : sender;
 			
-			string[][] x = data.GetData(holder.Index, depth+1);
+			string[][] rows = data.GetData(holder.Index, depth+1);
 			// When there is no child table, the count is zero and no rows appear.
-			return (x != null) ? x.Length : 0;
+			return (rows != null) ? rows.Length : 0;
 		}
 
 		private object nestedGrid_VirtualMode_GetNodeCellValue(object sender, NodeBase node, int index) 
@@ -282,10 +282,10 @@ namespace Demo
 				NodeBase holder = nestedRoot.Holder as NodeBase;
 				// The depth passed here is the node's own overall depth, whereas GetCount and
 				// HasChildren pass depth+1 because they ask about the next level down.
-				string[][] x = data.GetData(holder.Index, depth);
-				if (x != null) 
+				string[][] rows = data.GetData(holder.Index, depth);
+				if (rows != null) 
 				{
-					return x[node.Index][index];
+					return rows[node.Index][index];
 				}
 			}
 			return null;
