@@ -8,7 +8,6 @@ using JalveVex.Windows.Forms;
 using JalveVex.Windows.Forms.Grids;
 using JalveVex.Windows.Forms.Data;
 using JalveVex.Collections;
-using JalveVex.Windows.Forms.Data.Comparers;
 
 namespace Demo
 {

@@ -7,7 +7,6 @@ using JalveVex.Windows.Forms;
 using JalveVex.Windows.Forms.Data;
 using JalveVex.Windows.Forms.Grids;
 using JalveVex.Windows.Forms.Styles;
-using JalveVex.Windows.Forms.Columns;
 
 namespace Demo
 {

@@ -4,9 +4,6 @@ using System.Collections;
 using System.Windows.Forms;
 using JalveVex.Windows.Forms;
 using JalveVex.Windows.Forms.Grids;
-using JalveVex.Windows.Forms.Grids.Styles;
-using JalveVex.Windows.Forms.Grids.Rendering;
-using JalveVex.Windows.Forms.Grids.ValueConverters;
 using JalveVex.Windows.Forms.Data;
 
 
